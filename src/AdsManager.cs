@@ -181,6 +181,7 @@ public class AdsManager : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
+        PlayerPrefs.SetInt(TIMES_VIEW, PlayerPrefs.GetInt(TIMES_VIEW, 0) + 1);
         RewardPlayer();
     }
 
@@ -245,6 +246,7 @@ public class AdsManager : MonoBehaviour
 
 	public static void ShowStatic()
 	{
+        if (World.GetBool("disable ads")) return;
         if (remainingStaticAdvertisers.Count == 0) return;
         // Static and video both show the same interstitial. Each list loses its entry separately,
         // and HandleAdLoaded refills both when the next one loads.
@@ -254,6 +256,7 @@ public class AdsManager : MonoBehaviour
 
 	public static void ShowVideo()
 	{
+        if (World.GetBool("disable ads")) return;
         if (remainingVideoAdvertisers.Count == 0) return;
         remainingVideoAdvertisers.Remove(AdsRate.Advertisers.Admob);
         interstitialAd.Show();
@@ -272,6 +275,7 @@ public class AdsManager : MonoBehaviour
 
 	public static void ShowBanner()
 	{
+		if (World.GetBool("disable ads")) return;
 		// The first call only creates and loads the banner. Show is called directly only on later
 		// calls.
 		if (!isLoadBanner)

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+namespace OnePF {
+
 /// <summary>
 /// Thin wrapper over Android Java calls made through the current Unity activity. It is only usable
 /// on an Android device.
@@ -102,4 +104,5 @@ public class AndroidConfig {
 		return StringCipher.Encrypt (userId,password );
 	}
 
+}
 }

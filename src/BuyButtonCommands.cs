@@ -30,7 +30,7 @@ public class BuyButtonCommands : MonoBehaviour
 		{
 			var arr = gameObject.name.Split('_');
 			string product_type = arr[1];
-			OpenIABSlots.purchaseProduct("pack_" + product_type);
+			OpenIABSlots.purchaseProduct(product_type);
 		}
 	}
 	

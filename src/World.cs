@@ -85,6 +85,7 @@ public class World : MonoBehaviour
 					// If they are all available, Firebase is ready for use.
 					if (dependencyStatus == DependencyStatus.Available)
 					{
+						InitializeFirebase();
 					}
 					else
 					{
@@ -94,6 +95,7 @@ public class World : MonoBehaviour
 			}
 			else
 			{
+				InitializeFirebase();
 			}		
     }
 
@@ -190,6 +192,8 @@ public class World : MonoBehaviour
             googleAds.AddComponent<AdsManager>();
             DontDestroyOnLoad(googleAds);
         }
+
+        BannerController.Init();
 
         //добавляем мобайл локализацию        
         if (GameObject.Find("Localization") != null)

@@ -1,0 +1,9 @@
+public enum EExtraMarkGroup
+{
+	none,
+	bar,
+	seven,
+	color1,
+	color2,
+	color3
+}

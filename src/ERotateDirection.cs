@@ -1,0 +1,5 @@
+public enum ERotateDirection
+{
+	up,
+	down
+}

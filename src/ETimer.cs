@@ -1,0 +1,5 @@
+public enum ETimer
+{
+	bonus,
+	wheel_of_fortune
+}
