@@ -420,8 +420,13 @@ public class UISlotController : MonoBehaviour
 
 		m_lines_showing = 0;
 		foreach (SpinResult.WonLineInfo won in result.wonLines) {
-			m_lines_showing++;
-			won.line.ShowLine (this, won, gameObject);
+			// A line that can't be drawn must not keep the win from being paid.
+			try {
+				won.line.ShowLine (this, won, gameObject);
+				m_lines_showing++;
+			} catch (Exception e) {
+				Debug.LogException (e);
+			}
 		}
 
 		if (result.win > 0) {
