@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -19,15 +21,29 @@ public abstract class GameTest : IDisposable
 		Application.persistentDataPath = m_dataPath;
 		Host.Reset();
 		PlayerPrefs.Reload();
+		foreach (KeyValuePair<FieldInfo, object> f in s_statics)
+		{
+			// A collection is made anew (they all start empty); any other value is put back.
+			bool collection = f.Value is ICollection && !(f.Value is Array);
+			f.Key.SetValue(null, collection ? Activator.CreateInstance(f.Value.GetType()) : f.Value);
+		}
+	}
+
+	/// <summary>The scripts' static fields as they are when their classes load.</summary>
+	static readonly Dictionary<FieldInfo, object> s_statics = ReadStatics();
+
+	static Dictionary<FieldInfo, object> ReadStatics()
+	{
+		Dictionary<FieldInfo, object> statics = new Dictionary<FieldInfo, object>();
 		foreach (Type type in typeof(World).Assembly.GetTypes())
 		{
 			if (type.ContainsGenericParameters) continue;
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				if (!f.IsLiteral && !f.IsInitOnly) statics[f] = f.GetValue(null);
 			}
-			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
 		}
+		return statics;
 	}
 
 	public void Dispose()
@@ -40,6 +56,77 @@ public abstract class GameTest : IDisposable
 		catch (IOException)
 		{
 		}
+	}
+
+	/// <summary>An inactive object to build a prefab in, so nothing in it wakes while it is built.</summary>
+	protected static GameObject Template(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	protected static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>Puts the template where ResourcesManager loads prefabs from; Boot after this.</summary>
+	protected static GameObject AddPrefab(GameObject template)
+	{
+		Resources.Add("Bundles/prefabs/" + template.name, template);
+		template.SetActive(true);
+		return template;
+	}
+
+	/// <summary>A window prefab of that name holding T.</summary>
+	protected static T WindowPrefab<T>(EGameWindow window) where T : WindowBase
+	{
+		GameObject go = Template(window.ToString());
+		T w = go.AddComponent<T>();
+		AddPrefab(go);
+		return w;
+	}
+
+	/// <summary>The slots screen prefab: the screen, its HUD, wheel, watch-video button and slot machine.</summary>
+	protected static ScreenSlots SlotsPrefab()
+	{
+		GameObject go = Template("slots");
+		ScreenSlots screen = go.AddComponent<ScreenSlots>();
+		screen.Hundle = new GameObject("Handle");
+		screen.Hundle.transform.parent = go.transform;
+		screen.bonusParticales = new GameObject("BonusParticles");
+		screen.bonusParticales.transform.parent = go.transform;
+		screen.bonusParticales.SetActive(false);
+		screen.extraAnimations = new UIExtraAnimation[0];
+		screen.jacpots = new JackpotViewer[0];
+		screen.winLabel = Child<UILabel>(go, "WinLabel");
+		screen.watchVideoLocker = Child<UISpinButtonLocker>(go, "WatchVideo");
+		screen.watchVideoLocker.gameObject.AddComponent<BoxCollider>();
+		screen.wheel = Child<Wheel>(go, "Wheel");
+		screen.wheel.gameObject.SetActive(false);
+		LobbyHudHandler hud = Child<LobbyHudHandler>(go, "Hud");
+		hud.labelLevel = Child<UILabel>(hud.gameObject, "Level");
+		hud.labelExpirience = Child<UILabel>(hud.gameObject, "Experience");
+		hud.labelMoneyCount = Child<UILabel>(hud.gameObject, "Money");
+		hud.MoneyRiseParticles = hud.gameObject.AddComponent<ParticleSystem>();
+		hud.ExperienceBarParticles = Child<ParticleSystem>(hud.gameObject, "ExperienceParticles");
+		hud.tinyJackpotAmountLabel = Child<UILabel>(hud.gameObject, "TinyJackpot");
+		hud.hugeJackpotAmountLabel = Child<UILabel>(hud.gameObject, "HugeJackpot");
+		hud.flashJackpotAmountLabel = Child<UILabel>(hud.gameObject, "FlashJackpot");
+		hud.multiTiny = 50;
+		hud.multiHuge = 500;
+		hud.expProgress = Child<UISlider>(hud.gameObject, "ExperienceBar");
+		hud.light1Tween = Child<TweenValue>(hud.gameObject, "Light1");
+		hud.light2Tween = Child<TweenValue>(hud.gameObject, "Light2");
+		hud.light1Tween.enabled = false;
+		hud.light2Tween.enabled = false;
+		screen.lobbyHudHandler = hud;
+		Child<UIPanel>(go, "SlotMachine").gameObject.AddComponent<UISlotController>();
+		AddPrefab(go);
+		return screen;
 	}
 
 	/// <summary>The main scene's objects, then frames until World has started its services.</summary>

@@ -71,6 +71,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in s_objects.ToArray())
 			{
+				go.m_asset = false;
 				if (go.transform.parent == null) DestroyNow(go);
 			}
 			s_objects.Clear();
@@ -110,7 +111,7 @@ namespace UnityEngine
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			foreach (GameObject go in s_objects.ToArray())
 			{
-				if (go.m_destroyed) continue;
+				if (go.m_destroyed || go.isAsset) continue;
 				foreach (Component c in go.m_components.ToArray())
 				{
 					if (c is MonoBehaviour && !c.m_destroyed) list.Add((MonoBehaviour)c);
@@ -126,7 +127,13 @@ namespace UnityEngine
 
 		internal static List<GameObject> AllGameObjects()
 		{
-			return s_objects.FindAll(go => !go.m_destroyed);
+			return s_objects.FindAll(go => !go.m_destroyed && !go.isAsset);
+		}
+
+		/// <summary>Takes the hierarchy out of the scene, as a prefab asset that Instantiate copies.</summary>
+		internal static void MakeAsset(GameObject go)
+		{
+			go.m_asset = true;
 		}
 
 		/// <summary>Active objects or components of the type.</summary>
@@ -163,7 +170,7 @@ namespace UnityEngine
 		/// <summary>Awake the first time its object is active, then OnEnable / OnDisable as it turns on and off.</summary>
 		internal static void RefreshBehaviour(MonoBehaviour b)
 		{
-			if (b.m_destroyed) return;
+			if (b.m_destroyed || b.gameObject.isAsset) return;
 			bool active = b.gameObject.activeInHierarchy;
 			if (active && !b.m_awoken)
 			{

@@ -117,6 +117,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> m_components = new List<Component>();
 		internal bool m_activeSelf = true;
+		internal bool m_asset;
 		readonly Transform m_transform;
 
 		public GameObject() : this("New Game Object") { }
@@ -233,6 +234,9 @@ namespace UnityEngine
 		}
 
 		public bool CompareTag(string t) { return tag == t; }
+
+		/// <summary>A prefab put into Resources: out of the scene, with no life cycle of its own.</summary>
+		internal bool isAsset { get { return m_transform.root.gameObject.m_asset; } }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }

@@ -19,9 +19,13 @@ namespace UnityEngine
 			Host.OnReset += () => { lock (s_cache) s_added.Clear(); };
 		}
 
-		/// <summary>Stand-in only: puts an asset at path (e.g. "Bundles/prefabs/slots"), until the next Host.Reset.</summary>
+		/// <summary>
+		/// Stand-in only: puts an asset at path (e.g. "Bundles/prefabs/slots"), until the next Host.Reset.
+		/// A GameObject becomes a prefab: it leaves the scene, and only its copies come to life.
+		/// </summary>
 		public static void Add(string path, Object asset)
 		{
+			if (asset is GameObject) Host.MakeAsset((GameObject)asset);
 			lock (s_cache) s_added[Normalize(path)] = asset;
 		}
 
