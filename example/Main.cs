@@ -6,22 +6,28 @@ using UnityEngine;
 
 public static class Example
 {
-	public static void Main()
+	/// <summary>The main scene's objects, as Unity creates them when it loads the scene.</summary>
+	public static World LoadMainScene()
 	{
 		new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
 		new GameObject("Anchor");
 		new GameObject("NotificationUtils").AddComponent<NotificationUtils>();
 
 		// Scene objects get their serialized fields before Awake, so World starts inactive.
-		GameObject world = new GameObject("World");
-		world.SetActive(false);
-		World component = world.AddComponent<World>();
+		GameObject go = new GameObject("World");
+		go.SetActive(false);
+		World world = go.AddComponent<World>();
 		GameObject spinner = new GameObject("Spinner");
-		spinner.transform.parent = world.transform;
+		spinner.transform.parent = go.transform;
 		spinner.SetActive(false);
-		component.spinner = spinner.transform;
-		world.SetActive(true);
+		world.spinner = spinner.transform;
+		go.SetActive(true);
+		return world;
+	}
 
+	public static void Main()
+	{
+		LoadMainScene();
 		Host.Run(3f);
 
 		Console.WriteLine("coins: " + World.player.get_monets());

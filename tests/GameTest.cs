@@ -129,20 +129,10 @@ public abstract class GameTest : IDisposable
 		return screen;
 	}
 
-	/// <summary>The main scene's objects, then frames until World has started its services.</summary>
+	/// <summary>The main scene's objects as the start makes them, then frames until World has started its services.</summary>
 	protected static World Boot()
 	{
-		new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
-		new GameObject("Anchor");
-		new GameObject("NotificationUtils").AddComponent<NotificationUtils>();
-		GameObject go = new GameObject("World");
-		go.SetActive(false);
-		World world = go.AddComponent<World>();
-		GameObject spinner = new GameObject("Spinner");
-		spinner.transform.parent = go.transform;
-		spinner.SetActive(false);
-		world.spinner = spinner.transform;
-		go.SetActive(true);
+		World world = Example.LoadMainScene();
 		Host.Run(0.2f);
 		return world;
 	}
