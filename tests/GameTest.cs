@@ -90,7 +90,7 @@ public abstract class GameTest : IDisposable
 		return w;
 	}
 
-	/// <summary>The slots screen prefab: the screen, its HUD, wheel, watch-video button and slot machine.</summary>
+	/// <summary>The slots screen prefab: the screen, its HUD, wheel, watch-video button and slot machine, and the win windows.</summary>
 	protected static ScreenSlots SlotsPrefab()
 	{
 		GameObject go = Template("slots");
@@ -126,6 +126,9 @@ public abstract class GameTest : IDisposable
 		screen.lobbyHudHandler = hud;
 		Child<UIPanel>(go, "SlotMachine").gameObject.AddComponent<UISlotController>();
 		AddPrefab(go);
+		// Plain windows for the wins, since WindowData takes any prefab when its own is missing.
+		WindowPrefab<WindowBase>(EGameWindow.wnd_big_win);
+		WindowPrefab<WindowBase>(EGameWindow.wnd_mega_win);
 		return screen;
 	}
 

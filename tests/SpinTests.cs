@@ -37,4 +37,33 @@ public class SpinTests : GameTest
 			Assert.Equal(Mathf.Ceil(before - r.cost + LinesPay(r)), World.player.get_monets());
 		}
 	}
+
+	[Fact]
+	public void A_spin_short_of_coins_is_cancelled_and_one_reaching_the_level_cost_levels_up()
+	{
+		SlotsPrefab();
+		Boot();
+		UISlotController slot = UISlotController.instance;
+		Player player = World.player;
+		int cancelled = 0;
+		UISlotController.OnSpinCancelEvent += delegate { cancelled++; };
+		player.update_monets(20f - player.get_monets());
+		UISpinButton.AutoMode = true;
+		slot.Spin();
+		Assert.Equal(1, cancelled);
+		Assert.False(UISlotController.isPlaying);
+		Assert.False(UISpinButton.AutoMode);
+		Assert.Equal(20f, player.get_monets());
+		Assert.Equal(0f, player.get_experience());
+
+		// 4990 + this spin's 25 passes level 1's 5000: level 2 with 15 over, and 2 x 250 paid.
+		player.update_monets(1000f);
+		player.update_experience(4990f);
+		slot.Spin();
+		Host.Run(3f);
+		Assert.Equal(2, player.get_level());
+		Assert.Equal(15f, player.get_experience(), 3);
+		Assert.Equal(Mathf.Ceil(1020f - 25f + 500f + LinesPay(slot.lastResult)), player.get_monets());
+		Assert.Equal("2", ((ScreenSlots)ScreenManager.get_current_screen()).lobbyHudHandler.labelLevel.text);
+	}
 }

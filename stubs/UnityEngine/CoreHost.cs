@@ -205,9 +205,17 @@ namespace UnityEngine
 			if (go != null)
 			{
 				foreach (Transform child in go.transform.ChildList()) DestroyNow(child.gameObject);
-				foreach (Component c in go.m_components.ToArray())
+				// As in Unity, each OnDestroy still finds the object's other components; all go after.
+				Component[] components = go.m_components.ToArray();
+				foreach (Component c in components)
 				{
-					if (!(c is Transform)) DestroyComponent(c);
+					if (c is MonoBehaviour) Retire((MonoBehaviour)c);
+				}
+				foreach (Component c in components)
+				{
+					if (c is Transform) continue;
+					c.m_destroyed = true;
+					go.m_components.Remove(c);
 				}
 				go.m_destroyed = true;
 				go.transform.m_destroyed = true;
@@ -226,19 +234,20 @@ namespace UnityEngine
 
 		static void DestroyComponent(Component c)
 		{
-			MonoBehaviour b = c as MonoBehaviour;
-			if (b != null)
-			{
-				b.StopAllCoroutines();
-				if (b.m_onEnabled)
-				{
-					b.m_onEnabled = false;
-					Messages.Invoke(b, "OnDisable", null, false);
-				}
-				if (b.m_awoken) Messages.Invoke(b, "OnDestroy", null, false);
-			}
+			if (c is MonoBehaviour) Retire((MonoBehaviour)c);
 			c.m_destroyed = true;
 			c.gameObject.m_components.Remove(c);
+		}
+
+		static void Retire(MonoBehaviour b)
+		{
+			b.StopAllCoroutines();
+			if (b.m_onEnabled)
+			{
+				b.m_onEnabled = false;
+				Messages.Invoke(b, "OnDisable", null, false);
+			}
+			if (b.m_awoken) Messages.Invoke(b, "OnDestroy", null, false);
 		}
 	}
 
