@@ -32,8 +32,7 @@ public class SlotTests : GameTest
 		return Deep(out lead, out wilds, reels);
 	}
 
-	/// <summary>The booted slots screen; bare win windows, or the loader answers a big win with another
-	/// copy of the last prefab (the slots screen) and its slot machine.</summary>
+	/// <summary>The booted slots screen.</summary>
 	static void Slots()
 	{
 		SlotsPrefab();
