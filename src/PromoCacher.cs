@@ -114,7 +114,7 @@ public class PromoCacher : MonoBehaviour
 			string type = "promo";
 			downloadQueue++;
 			per++;
-			StartCoroutine(CacheImage(new WWW(img), per.ToString().PadLeft(paddingCount, '0') + "__" + name + PromoController.Extension, url, package, type));
+			StartCoroutine(CacheImage(new WWW(img), per.ToString().PadLeft(paddingCount, '0') + "__" + name + PromoController.Extension, url, package, type, js.ToJSON("promo").ToBoolean("new")));
 		}
 		
 		foreach (JSON js in PromoController.dev_apps_array)

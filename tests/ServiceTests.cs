@@ -275,6 +275,9 @@ public class ServiceTests : GameTest
 			PromoItem beta = grid.GetChild(1).GetComponent<PromoItem>();
 			Assert.Equal("Alpha", alpha.labelName.text);
 			Assert.Equal("Beta", beta.labelName.text);
+			// The feed's new promo is shown green.
+			Assert.Equal(Color.green, alpha.labelName.color);
+			Assert.NotEqual(Color.green, beta.labelName.color);
 			Assert.True(beta.downloadSprite.activeSelf); // not on the device
 			alpha.on_download_clik();
 			Assert.Equal("http://store.test/alpha?id", Application.lastOpenedURL);
