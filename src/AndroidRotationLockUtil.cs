@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -7,20 +6,15 @@ using UnityEngine;
 public class AndroidRotationLockUtil
 {
 	/// <summary>
-	/// True when Settings.System "accelerometer_rotation" is 1; false when it is off or can't be read.
+	/// True when Settings.System "accelerometer_rotation" is 1.
 	/// </summary>
 	public static bool AllowAutorotation ()
 	{
-		try {
-			using (AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
-			using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity"))
-			using (AndroidJavaObject resolver = activity.Call<AndroidJavaObject> ("getContentResolver"))
-			using (AndroidJavaClass settings = new AndroidJavaClass ("android.provider.Settings$System")) {
-				return settings.CallStatic<int> ("getInt", resolver, "accelerometer_rotation", 0) == 1;
-			}
-		} catch (Exception ex) {
-			Debug.LogWarning ("AllowAutorotation: " + ex.Message);
-			return false;
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity"))
+		using (AndroidJavaObject resolver = activity.Call<AndroidJavaObject> ("getContentResolver"))
+		using (AndroidJavaClass settings = new AndroidJavaClass ("android.provider.Settings$System")) {
+			return settings.CallStatic<int> ("getInt", resolver, "accelerometer_rotation", 0) == 1;
 		}
 	}
 }

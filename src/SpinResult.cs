@@ -25,10 +25,6 @@ public class SpinResult
 	public bool tinyJackpot;
 	public bool hugeJackpot;
 
-	public SpinResult ()
-	{
-	}
-
 	public SpinResult (float bet, int lines)
 	{
 		this.bet = bet;
@@ -50,10 +46,6 @@ public class SpinResult
 		public bool any;
 		public float score;
 		public List<UIBarabanSprite> wildMarks = new List<UIBarabanSprite> ();
-
-		public WonLineInfo ()
-		{
-		}
 
 		public WonLineInfo (LineInfo line, MarkInfo leadMark, int deep, bool any, float score, List<UIBarabanSprite> wildMarks)
 		{

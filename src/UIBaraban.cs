@@ -25,11 +25,6 @@ public class UIBaraban : MonoBehaviour
 	int m_strip_pos;
 	bool m_spinning;
 
-	public bool isSpinning
-	{
-		get { return m_spinning; }
-	}
-
 	/// <summary>
 	/// Builds the cells for info; the first window of the strip is shown.
 	/// </summary>

@@ -11,8 +11,6 @@ public class UIBarabanSprite : MonoBehaviour
 	public UISprite sprite;
 	public UISprite subSprite;
 
-	bool m_pulsing;
-
 	void Awake ()
 	{
 		if (sprite == null) {
@@ -29,12 +27,6 @@ public class UIBarabanSprite : MonoBehaviour
 
 		if (sprite == null) {
 			sprite = GetComponent<UISprite> ();
-		}
-
-		// A finished or running mark animation gives the cell back.
-		UISpriteAnimation anim = GetComponent<UISpriteAnimation> ();
-		if (anim != null) {
-			Destroy (anim);
 		}
 
 		if (mark == null) {
@@ -86,27 +78,12 @@ public class UIBarabanSprite : MonoBehaviour
 	{
 		if (!gameObject.activeInHierarchy) return;
 
-		if (m_pulsing) {
-			StopAllCoroutines ();
-		}
+		StopAllCoroutines ();
 		StartCoroutine (PulseCoroutine (times, period));
-
-		// A mark with a loaded animation atlas also plays its frames.
-		if (markInfo != null && markInfo.have_animation && markInfo.animationInfo.atlas != null && sprite != null) {
-			sprite.atlas = markInfo.animationInfo.atlas;
-			UISpriteAnimation anim = GetComponent<UISpriteAnimation> ();
-			if (anim == null) {
-				anim = gameObject.AddComponent<UISpriteAnimation> ();
-			}
-			anim.namePrefix = markInfo.animationInfo.prefix;
-			anim.loop = false;
-			anim.RebuildSpriteList ();
-		}
 	}
 
 	IEnumerator PulseCoroutine (int times, float period)
 	{
-		m_pulsing = true;
 		Vector3 scale = Vector3.one;
 
 		for (int i = 0; i < times; i++) {
@@ -121,14 +98,10 @@ public class UIBarabanSprite : MonoBehaviour
 		}
 
 		transform.localScale = scale;
-		m_pulsing = false;
 	}
 
 	void OnDisable ()
 	{
-		if (m_pulsing) {
-			transform.localScale = Vector3.one;
-			m_pulsing = false;
-		}
+		transform.localScale = Vector3.one;
 	}
 }

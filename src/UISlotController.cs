@@ -420,13 +420,8 @@ public class UISlotController : MonoBehaviour
 
 		m_lines_showing = 0;
 		foreach (SpinResult.WonLineInfo won in result.wonLines) {
-			// A line that can't be drawn must not keep the win from being paid.
-			try {
-				won.line.ShowLine (this, won, gameObject);
-				m_lines_showing++;
-			} catch (Exception e) {
-				Debug.LogException (e);
-			}
+			won.line.ShowLine (this, won, gameObject);
+			m_lines_showing++;
 		}
 
 		if (result.win > 0) {

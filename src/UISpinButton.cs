@@ -9,10 +9,6 @@ public class UISpinButton : MonoBehaviour
 	public static bool AutoMode;
 
 	public float holdTime = 1f;
-	/// <summary>
-	/// Optional: shown while auto mode is on.
-	/// </summary>
-	public GameObject autoModeIndicator;
 
 	bool m_pressed;
 	bool m_held;
@@ -56,10 +52,6 @@ public class UISpinButton : MonoBehaviour
 					UISlotController.instance.SetAutoSpinMode (true);
 				}
 			}
-		}
-
-		if (autoModeIndicator != null && autoModeIndicator.activeSelf != AutoMode) {
-			autoModeIndicator.SetActive (AutoMode);
 		}
 	}
 }

@@ -254,7 +254,8 @@ public class RulesTests : GameTest
 	{
 		string png = Path.Combine(Application.persistentDataPath, "banner.png");
 		Directory.CreateDirectory(Application.persistentDataPath);
-		File.WriteAllBytes(png, new Texture2D(3, 2).EncodeToPNG());
+		// A PNG's signature and IHDR header: 3 x 2.
+		File.WriteAllBytes(png, new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 });
 		object found = null, missing = null, empty = null;
 
 		WebTextureDownloader.Download("file://" + png, (s, e) => found = s);

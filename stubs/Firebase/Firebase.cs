@@ -12,12 +12,6 @@ namespace Firebase
 	public enum DependencyStatus
 	{
 		Available,
-		UnavailableDisabled,
-		UnavailableInvalid,
-		UnavilableMissing,
-		UnavailablePermission,
-		UnavailableUpdaterequired,
-		UnavailableUpdating,
 		UnavailableOther
 	}
 
@@ -37,46 +31,19 @@ namespace Firebase
 
 namespace Firebase.RemoteConfig
 {
-	/// <summary>A config value, kept as text; the typed reads parse it (unparsable gives 0 / false).</summary>
+	/// <summary>A config value.</summary>
 	public struct ConfigValue
 	{
-		readonly string m_text;
+		readonly object m_value;
 
-		internal ConfigValue(string text) { m_text = text; }
+		internal ConfigValue(object value) { m_value = value; }
 
-		public string StringValue { get { return m_text ?? string.Empty; } }
-
-		public double DoubleValue
-		{
-			get
-			{
-				double d;
-				return double.TryParse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
-			}
-		}
-
-		public long LongValue
-		{
-			get
-			{
-				long l;
-				return long.TryParse(StringValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out l) ? l : (long)DoubleValue;
-			}
-		}
-
-		public bool BooleanValue
-		{
-			get
-			{
-				string s = StringValue.Trim();
-				return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
-			}
-		}
+		public long LongValue { get { return Convert.ToInt64(m_value ?? 0, CultureInfo.InvariantCulture); } }
 	}
 
 	public static class FirebaseRemoteConfig
 	{
-		static readonly Dictionary<string, string> s_defaults = new Dictionary<string, string>();
+		static readonly Dictionary<string, object> s_defaults = new Dictionary<string, object>();
 
 		static FirebaseRemoteConfig()
 		{
@@ -85,21 +52,16 @@ namespace Firebase.RemoteConfig
 
 		public static void SetDefaults(IDictionary<string, object> defaults)
 		{
-			Debug.Log("FirebaseRemoteConfig.SetDefaults: " + (defaults == null ? 0 : defaults.Count) + " keys");
-			if (defaults == null) return;
-			foreach (KeyValuePair<string, object> pair in defaults)
-			{
-				object v = pair.Value;
-				s_defaults[pair.Key] = v is bool ? ((bool)v ? "true" : "false") : Convert.ToString(v, CultureInfo.InvariantCulture);
-			}
+			Debug.Log("FirebaseRemoteConfig.SetDefaults: " + defaults.Count + " keys");
+			foreach (KeyValuePair<string, object> pair in defaults) s_defaults[pair.Key] = pair.Value;
 		}
 
-		/// <summary>The default kept for key (nothing is fetched); an unknown key reads as empty / 0 / false.</summary>
+		/// <summary>The default kept for key (nothing is fetched); an unknown key reads as 0.</summary>
 		public static ConfigValue GetValue(string key)
 		{
-			string text;
-			s_defaults.TryGetValue(key, out text);
-			return new ConfigValue(text);
+			object value;
+			s_defaults.TryGetValue(key, out value);
+			return new ConfigValue(value);
 		}
 	}
 }

@@ -1,38 +1,24 @@
 // Stands in for the Google Mobile Ads Unity plugin (namespace GoogleMobileAds.Api): a plain stand-in.
 // No ad is fetched or drawn: loading succeeds (given an ad unit id) and events come on a later frame,
-// as the SDK raises them (UnityEngine.Host.Post). Public counters and flags tell a test what was shown;
-// Host.OnReset clears them and the rewarded video singleton.
+// as the SDK raises them (UnityEngine.Host.Post). InterstitialAd.last and shownCount tell a test what
+// was shown; Host.OnReset clears them and the rewarded video singleton.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+	public enum AdPosition { Top, Bottom }
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
-
-		public int Width { get; private set; }
-		public int Height { get; private set; }
-
-		public AdSize(int width, int height) { Width = width; Height = height; }
+		public static readonly AdSize Banner = new AdSize();
 	}
 
 	public class AdRequest
 	{
-		public List<string> TestDevices { get; private set; }
-
-		AdRequest(List<string> testDevices) { TestDevices = testDevices; }
-
 		public class Builder
 		{
-			readonly List<string> m_testDevices = new List<string>();
-
-			public Builder AddTestDevice(string deviceId) { m_testDevices.Add(deviceId); return this; }
-			public AdRequest Build() { return new AdRequest(new List<string>(m_testDevices)); }
+			public AdRequest Build() { return new AdRequest(); }
 		}
 	}
 
@@ -47,92 +33,29 @@ namespace GoogleMobileAds.Api
 		public double Amount { get; set; }
 	}
 
-	/// <summary>Shared by the ad types: a load either fails (no ad unit id, no request) or succeeds, a frame later.</summary>
+	/// <summary>Shared by the ad types: a load fails without an ad unit id, else succeeds, a frame later.</summary>
 	static class AdLoader
 	{
-		internal static void Load(string what, string adUnitId, AdRequest request, Func<bool> alive, Action loaded, Action<string> failed)
+		internal static void Load(string what, string adUnitId, Func<bool> alive, Action loaded, Action<string> failed)
 		{
 			Debug.Log(what + ".LoadAd " + adUnitId);
-			string error = string.IsNullOrEmpty(adUnitId) ? "No ad unit id" : request == null ? "No ad request" : null;
 			Host.Post(() =>
 			{
 				if (!alive()) return;
-				if (error == null) loaded(); else failed(error);
+				if (string.IsNullOrEmpty(adUnitId)) failed("No ad unit id"); else loaded();
 			});
 		}
 	}
 
 	public class BannerView
 	{
-		/// <summary>The banner made last, and how many times any banner was made visible.</summary>
-		public static BannerView last;
-		public static int shownCount;
+		readonly string m_adUnitId;
 
-		public readonly string adUnitId;
-		public readonly AdSize adSize;
-		public readonly AdPosition position;
-		public bool isLoaded;
-		public bool isShown;
-		public bool isDestroyed;
-		bool m_hidden;
+		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { m_adUnitId = adUnitId; }
 
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
-		static BannerView()
-		{
-			Host.OnReset += () => { last = null; shownCount = 0; };
-		}
-
-		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
-		{
-			this.adUnitId = adUnitId;
-			this.adSize = adSize;
-			this.position = position;
-			last = this;
-		}
-
-		/// <summary>A loaded banner appears, unless Hide was called.</summary>
-		public void LoadAd(AdRequest request)
-		{
-			AdLoader.Load("BannerView", adUnitId, request, () => !isDestroyed, () =>
-			{
-				isLoaded = true;
-				if (!m_hidden) SetShown(true);
-				if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-			}, error =>
-			{
-				if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = error });
-			});
-		}
-
-		public void Show()
-		{
-			Debug.Log("BannerView.Show " + adUnitId);
-			m_hidden = false;
-			if (isLoaded && !isDestroyed) SetShown(true);
-		}
-
-		public void Hide()
-		{
-			Debug.Log("BannerView.Hide " + adUnitId);
-			m_hidden = true;
-			isShown = false;
-		}
-
-		public void Destroy()
-		{
-			Debug.Log("BannerView.Destroy " + adUnitId);
-			isDestroyed = true;
-			isLoaded = false;
-			isShown = false;
-		}
-
-		void SetShown(bool shown)
-		{
-			if (shown && !isShown) shownCount++;
-			isShown = shown;
-		}
+		public void LoadAd(AdRequest request) { Debug.Log("BannerView.LoadAd " + m_adUnitId); }
+		public void Show() { Debug.Log("BannerView.Show " + m_adUnitId); }
+		public void Hide() { Debug.Log("BannerView.Hide " + m_adUnitId); }
 	}
 
 	public class InterstitialAd
@@ -141,13 +64,10 @@ namespace GoogleMobileAds.Api
 		public static InterstitialAd last;
 		public static int shownCount;
 
-		public readonly string adUnitId;
-		public bool isDestroyed;
+		readonly string m_adUnitId;
 		bool m_loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 
 		static InterstitialAd()
@@ -157,47 +77,33 @@ namespace GoogleMobileAds.Api
 
 		public InterstitialAd(string adUnitId)
 		{
-			this.adUnitId = adUnitId;
+			m_adUnitId = adUnitId;
 			last = this;
 		}
 
 		public void LoadAd(AdRequest request)
 		{
-			AdLoader.Load("InterstitialAd", adUnitId, request, () => !isDestroyed, () =>
+			AdLoader.Load("InterstitialAd", m_adUnitId, () => last == this, () =>
 			{
 				m_loaded = true;
 				if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-			}, error =>
-			{
-				if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = error });
-			});
+			}, error => Debug.Log("InterstitialAd: " + error));
 		}
 
 		public bool IsLoaded() { return m_loaded; }
 
-		/// <summary>Opens the loaded ad on the next frame; the user closes it the frame after.</summary>
+		/// <summary>Shows the loaded ad; the user closes it on a later frame.</summary>
 		public void Show()
 		{
-			if (!m_loaded || isDestroyed)
+			if (!m_loaded)
 			{
 				Debug.Log("InterstitialAd.Show: not loaded, nothing shown");
 				return;
 			}
-			Debug.Log("InterstitialAd.Show " + adUnitId);
+			Debug.Log("InterstitialAd.Show " + m_adUnitId);
 			m_loaded = false;
 			shownCount++;
-			Host.Post(() =>
-			{
-				if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-				Host.Post(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
-			});
-		}
-
-		public void Destroy()
-		{
-			Debug.Log("InterstitialAd.Destroy " + adUnitId);
-			isDestroyed = true;
-			m_loaded = false;
+			Host.Post(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
 		}
 	}
 
@@ -216,18 +122,11 @@ namespace GoogleMobileAds.Api
 			Host.OnReset += () => { s_instance = null; };
 		}
 
-		/// <summary>What a watched video rewards (settable by a test), how many were shown and rewarded.</summary>
-		public string rewardType = "coins";
-		public double rewardAmount = 1;
-		public int shownCount;
-		public int rewardedCount;
-		public string adUnitId;
+		string m_adUnitId;
 		bool m_loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
-		public event EventHandler<EventArgs> OnAdStarted;
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
 
@@ -235,8 +134,8 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			this.adUnitId = adUnitId;
-			AdLoader.Load("RewardBasedVideoAd", adUnitId, request, () => s_instance == this, () =>
+			m_adUnitId = adUnitId;
+			AdLoader.Load("RewardBasedVideoAd", adUnitId, () => s_instance == this, () =>
 			{
 				m_loaded = true;
 				if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
@@ -246,9 +145,7 @@ namespace GoogleMobileAds.Api
 			});
 		}
 
-		public bool IsLoaded() { return m_loaded; }
-
-		/// <summary>Plays the loaded video: opening and started on the next frame, then rewarded and closed the frame after.</summary>
+		/// <summary>Plays the loaded video: on a later frame the user is rewarded and closes it.</summary>
 		public void Show()
 		{
 			if (!m_loaded)
@@ -256,21 +153,13 @@ namespace GoogleMobileAds.Api
 				Debug.Log("RewardBasedVideoAd.Show: not loaded, nothing shown");
 				return;
 			}
-			Debug.Log("RewardBasedVideoAd.Show " + adUnitId);
+			Debug.Log("RewardBasedVideoAd.Show " + m_adUnitId);
 			m_loaded = false;
-			shownCount++;
 			Host.Post(() =>
 			{
 				if (s_instance != this) return;
-				if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-				if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
-				Host.Post(() =>
-				{
-					if (s_instance != this) return;
-					rewardedCount++;
-					if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = rewardType, Amount = rewardAmount });
-					if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
-				});
+				if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "coins", Amount = 1 });
+				if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 			});
 		}
 	}

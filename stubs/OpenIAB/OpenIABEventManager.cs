@@ -17,11 +17,9 @@ public class OpenIABEventManager : MonoBehaviour
 	public static event Action<string> consumePurchaseFailedEvent;
 
 	internal static void RaiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
-	internal static void RaiseBillingNotSupported(string error) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }
 	internal static void RaisePurchaseSucceeded(Purchase p) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(p); }
 	internal static void RaisePurchaseFailed(int code, string error) { if (purchaseFailedEvent != null) purchaseFailedEvent(code, error); }
 	internal static void RaiseConsumePurchaseSucceeded(Purchase p) { if (consumePurchaseSucceededEvent != null) consumePurchaseSucceededEvent(p); }
-	internal static void RaiseConsumePurchaseFailed(string error) { if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(error); }
 
 	static OpenIABEventManager()
 	{

@@ -47,7 +47,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A new texture holding the downloaded image, or null when the bytes are not a PNG or JPEG.</summary>
+		/// <summary>A new texture holding the downloaded image, or null when the bytes are not a PNG.</summary>
 		public Texture2D texture
 		{
 			get
