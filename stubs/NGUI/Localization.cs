@@ -57,11 +57,6 @@ public static class Localization
 		return mTexts.TryGetValue(key, out value) ? value : key;
 	}
 
-	public static bool Exists(string key)
-	{
-		return key != null && mTexts.ContainsKey(key);
-	}
-
 	static void Clear()
 	{
 		mLanguage = DefaultLanguage;

@@ -1,51 +1,27 @@
 // Stands in for NGUI, the UI toolkit: a small working replacement. Helpers: NGUITools (making child
-// objects and widgets), NGUIMath (pixel to texture coordinates) and BetterList (the growable array
+// widgets), NGUIMath (pixel to texture coordinates) and BetterList (the growable array
 // that widget geometry is filled into).
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class NGUITools
 {
-	/// A new empty object under parent, at its origin with unit scale.
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		if (parent != null)
-		{
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			go.transform.localScale = Vector3.one;
-		}
-		return go;
-	}
-
-	/// One more than the highest widget depth under go (and on it); 0 when there is none.
-	public static int CalculateNextDepth(GameObject go)
-	{
-		if (go == null) return 0;
-		int next = 0;
-		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
-			next = Math.Max(next, w.depth + 1);
-		return next;
-	}
-
-	/// A new child of parent holding a widget of type T at that depth (int.MaxValue: above all the
+	/// A new child of parent holding a widget of type T at that depth (int.MaxValue: one above the
 	/// widgets already under parent).
 	public static T AddWidget<T>(GameObject parent, int depth) where T : UIWidget
 	{
-		if (depth == int.MaxValue) depth = CalculateNextDepth(parent);
-		GameObject go = AddChild(parent);
-		go.name = typeof(T).Name;
-		T w = go.AddComponent<T>();
-		w.depth = depth;
-		return w;
-	}
-
-	public static T AddWidget<T>(GameObject parent) where T : UIWidget
-	{
-		return AddWidget<T>(parent, int.MaxValue);
+		if (depth == int.MaxValue)
+		{
+			depth = 0;
+			foreach (UIWidget w in parent.GetComponentsInChildren<UIWidget>(true)) depth = Math.Max(depth, w.depth + 1);
+		}
+		GameObject go = new GameObject(typeof(T).Name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localScale = Vector3.one;
+		T widget = go.AddComponent<T>();
+		widget.depth = depth;
+		return widget;
 	}
 }
 
@@ -61,22 +37,15 @@ public static class NGUIMath
 }
 
 /// A growable array whose backing buffer is open to the caller: the first size items are in use.
-public class BetterList<T> : IEnumerable<T>
+public class BetterList<T>
 {
 	public T[] buffer;
 	public int size = 0;
 
 	public T this[int i]
 	{
-		get { Check(i); return buffer[i]; }
-		set { Check(i); buffer[i] = value; }
-	}
-
-	public int Count { get { return size; } }
-
-	void Check(int i)
-	{
-		if (i < 0 || i >= size) throw new ArgumentOutOfRangeException("i", i, "BetterList holds " + size + " items");
+		get { return buffer[i]; }
+		set { buffer[i] = value; }
 	}
 
 	public void Add(T item)
@@ -88,21 +57,4 @@ public class BetterList<T> : IEnumerable<T>
 
 	/// Forgets the items, keeping the buffer.
 	public void Clear() { size = 0; }
-
-	/// Forgets the items and the buffer.
-	public void Release() { size = 0; buffer = null; }
-
-	public T[] ToArray()
-	{
-		T[] a = new T[size];
-		if (size > 0) Array.Copy(buffer, a, size);
-		return a;
-	}
-
-	public IEnumerator<T> GetEnumerator()
-	{
-		for (int i = 0; i < size; i++) yield return buffer[i];
-	}
-
-	IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 }

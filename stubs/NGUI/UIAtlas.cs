@@ -43,8 +43,6 @@ public class UISpriteAnimation : MonoBehaviour
 	protected float mDelta;
 	protected bool mActive = true;
 
-	public int frames { get { return mSpriteNames.Count; } }
-	public bool isPlaying { get { return mActive; } }
 
 	protected virtual void Start()
 	{

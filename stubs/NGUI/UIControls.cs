@@ -4,102 +4,45 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// Colours a widget (on tweenTarget, else this object) by the pointer: hover, pressed, or its own colour.
+/// Colours the widget on its object by the pointer: hover, pressed, or the widget's own colour.
 public class UIButtonColor : MonoBehaviour
 {
-	public GameObject tweenTarget;
 	public Color hover = new Color(0.9f, 0.85f, 0.7f);
 	public Color pressed = new Color(0.7f, 0.65f, 0.5f);
-	public Color disabledColor = new Color(0.5f, 0.5f, 0.5f);
 
-	protected Color mDefaultColor = Color.white;
-	protected bool mInitDone;
+	Color? mDefaultColor;
 
-	/// The target widget's own colour, taken the first time it is needed.
-	public Color defaultColor
+	void SetColor(bool on, Color c)
 	{
-		get { Init(); return mDefaultColor; }
-		set { Init(); mDefaultColor = value; }
+		UIWidget w = GetComponent<UIWidget>();
+		if (w == null) return;
+		// The widget's own colour, taken the first time it is needed.
+		if (mDefaultColor == null) mDefaultColor = w.color;
+		w.color = on ? c : mDefaultColor.Value;
 	}
 
-	protected void Init()
-	{
-		if (mInitDone) return;
-		mInitDone = true;
-		UIWidget w = TargetWidget();
-		if (w != null) mDefaultColor = w.color;
-	}
+	void OnHover(bool isOver) { SetColor(isOver, hover); }
 
-	protected UIWidget TargetWidget()
-	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		return go.GetComponent<UIWidget>();
-	}
-
-	protected void SetColor(Color c)
-	{
-		Init();
-		UIWidget w = TargetWidget();
-		if (w != null) w.color = c;
-	}
-
-	protected virtual bool IsInteractive() { return enabled; }
-
-	protected virtual void OnHover(bool isOver)
-	{
-		if (IsInteractive()) SetColor(isOver ? hover : defaultColor);
-	}
-
-	protected virtual void OnPress(bool isPressed)
-	{
-		if (IsInteractive()) SetColor(isPressed ? pressed : defaultColor);
-	}
+	void OnPress(bool isPressed) { SetColor(isPressed, pressed); }
 }
 
-/// A button: a disabled one turns its collider off (so it gets no touches) and shows disabledColor.
 public class UIButton : UIButtonColor
 {
-	protected bool mIsEnabled = true;
-
-	public bool isEnabled
-	{
-		get
-		{
-			if (!enabled || !mIsEnabled) return false;
-			Collider c = GetComponent<Collider>();
-			return c == null || c.enabled;
-		}
-		set
-		{
-			mIsEnabled = value;
-			Collider c = GetComponent<Collider>();
-			if (c != null) c.enabled = value;
-			SetColor(value ? defaultColor : disabledColor);
-		}
-	}
-
-	protected override bool IsInteractive() { return isEnabled; }
 }
 
-/// Lays its children out in cells, in name order (inactive children are skipped).
+/// Lays its active children out in a row of cells, in name order.
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public int maxPerLine = 0;
-	public bool hideInactive = true;
 	/// Set to lay the children out on the next Update.
 	public bool repositionNow = false;
 
-	protected virtual void Start()
+	void Start()
 	{
 		Reposition();
 	}
 
-	protected virtual void Update()
+	void Update()
 	{
 		if (repositionNow)
 		{
@@ -111,22 +54,15 @@ public class UIGrid : MonoBehaviour
 	public void Reposition()
 	{
 		List<Transform> children = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
+		foreach (Transform t in transform)
 		{
-			Transform t = transform.GetChild(i);
-			if (t != null && (!hideInactive || t.gameObject.activeSelf)) children.Add(t);
+			if (t.gameObject.activeSelf) children.Add(t);
 		}
 		// A stable order, so children of the same name keep their sibling order.
 		children = children.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
 		for (int i = 0; i < children.Count; i++)
 		{
-			int along = maxPerLine > 0 ? i % maxPerLine : i;
-			int across = maxPerLine > 0 ? i / maxPerLine : 0;
-			Vector3 p = children[i].localPosition;
-			if (arrangement == Arrangement.Horizontal)
-				children[i].localPosition = new Vector3(along * cellWidth, -across * cellHeight, p.z);
-			else
-				children[i].localPosition = new Vector3(across * cellWidth, -along * cellHeight, p.z);
+			children[i].localPosition = new Vector3(i * cellWidth, 0, children[i].localPosition.z);
 		}
 	}
 }
@@ -134,12 +70,6 @@ public class UIGrid : MonoBehaviour
 /// The panel its widgets draw in: a transparency for all of them and the size of the visible area.
 public class UIPanel : MonoBehaviour
 {
-	/// The size of the screen when none is known (the size the game's UI is laid out for).
-	public static Vector2 defaultScreenSize = new Vector2(1280f, 720f);
-
-	/// Width and height of the clipping area; zero for an unclipped panel, which sees the whole screen.
-	public Vector2 clipSize = Vector2.zero;
-
 	protected float mAlpha = 1f;
 
 	public float alpha
@@ -148,11 +78,10 @@ public class UIPanel : MonoBehaviour
 		set { mAlpha = Mathf.Clamp01(value); }
 	}
 
+	/// The panel sees the whole screen.
 	public Vector2 GetViewSize()
 	{
-		if (clipSize.x > 0f && clipSize.y > 0f) return clipSize;
-		if (Screen.width > 0 && Screen.height > 0) return new Vector2(Screen.width, Screen.height);
-		return defaultScreenSize;
+		return new Vector2(Screen.width, Screen.height);
 	}
 }
 

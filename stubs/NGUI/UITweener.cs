@@ -8,49 +8,26 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	protected Callback mCallback;
-	/// Removed from its list after its first call.
-	public bool oneShot;
+	readonly Callback mCallback;
 
 	public EventDelegate(Callback call)
 	{
 		mCallback = call;
 	}
 
-	public bool isValid { get { return mCallback != null; } }
-
-	public bool Execute()
+	public void Execute()
 	{
-		if (mCallback == null) return false;
-		mCallback();
-		return true;
-	}
-
-	/// Calls each listener of the list (on a copy, so a listener may change the list).
-	public static void Execute(List<EventDelegate> list)
-	{
-		if (list == null || list.Count == 0) return;
-		foreach (EventDelegate d in new List<EventDelegate>(list))
-		{
-			if (d == null) continue;
-			d.Execute();
-			if (d.oneShot) list.Remove(d);
-		}
+		if (mCallback != null) mCallback();
 	}
 }
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-	public enum Style { Once, Loop, PingPong }
-
-	/// The tween whose finished listeners are being called, else null.
-	public static UITweener current;
+	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+	public enum Style { Once, PingPong }
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
-	/// Seconds to wait after the start before moving.
-	public float delay = 0f;
 	/// Seconds from start to end.
 	public float duration = 1f;
 
@@ -59,17 +36,8 @@ public abstract class UITweener : MonoBehaviour
 	public string callWhenFinished;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	protected float mFactor = 0f;
-	protected int mDirection = 1;
-	protected bool mStarted = false;
-	protected float mDelayLeft = 0f;
-
-	/// How far along the tween is, 0 (start) to 1 (end), before easing.
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
+	float mFactor = 0f;
+	int mDirection = 1;
 
 	/// Adds a tween of type T to go, or takes the one already there, and starts it from the beginning
 	/// (forward, over duration). Its settings and finished listeners are left as they are.
@@ -77,7 +45,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
 		comp.mFactor = 0f;
 		comp.mDirection = 1;
 		comp.duration = duration;
@@ -88,48 +55,9 @@ public abstract class UITweener : MonoBehaviour
 	/// Replaces the finished listeners with this one.
 	public void SetOnFinished(EventDelegate.Callback del)
 	{
-		SetOnFinished(new EventDelegate(del));
-	}
-
-	public void SetOnFinished(EventDelegate del)
-	{
 		// A new list: a copied tween may share the old one.
 		onFinished = new List<EventDelegate>();
-		onFinished.Add(del);
-	}
-
-	public void AddOnFinished(EventDelegate.Callback del)
-	{
-		AddOnFinished(new EventDelegate(del));
-	}
-
-	public void AddOnFinished(EventDelegate del)
-	{
-		if (onFinished == null) onFinished = new List<EventDelegate>();
-		onFinished.Add(del);
-	}
-
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-
-	public void Play(bool forward)
-	{
-		mDirection = forward ? 1 : -1;
-		enabled = true;
-	}
-
-	/// Back to the start of the current direction, applied at once; the delay counts again.
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = mDirection > 0 ? 0f : 1f;
-		Sample(mFactor, false);
-	}
-
-	/// Applies the value at this (uneased) point of the tween.
-	public void Sample(float factor, bool isFinished)
-	{
-		OnUpdate(Ease(method, Mathf.Clamp01(factor)), isFinished);
+		onFinished.Add(new EventDelegate(del));
 	}
 
 	/// Sets the tweened value for an eased factor (0 = from, 1 = to).
@@ -137,94 +65,40 @@ public abstract class UITweener : MonoBehaviour
 
 	protected virtual void Update()
 	{
-		float dt = Time.deltaTime;
-		if (!mStarted)
+		mFactor += mDirection * Time.deltaTime / duration;
+		bool done = false;
+		if (style == Style.PingPong)
 		{
-			mStarted = true;
-			mDelayLeft = delay;
-		}
-		if (mDelayLeft > 0f)
-		{
-			mDelayLeft -= dt;
-			if (mDelayLeft > 0f) return;
-			dt = -mDelayLeft;
-			mDelayLeft = 0f;
-		}
-
-		bool done;
-		if (duration <= 0f)
-		{
-			done = true;
-			mFactor = mDirection > 0 ? 1f : 0f;
+			if (mFactor > 1f) { mFactor = Mathf.Clamp01(2f - mFactor); mDirection = -1; }
+			else if (mFactor < 0f) { mFactor = Mathf.Clamp01(-mFactor); mDirection = 1; }
 		}
 		else
 		{
-			mFactor += mDirection * dt / duration;
-			done = false;
-			if (style == Style.Loop)
-			{
-				if (mFactor > 1f || mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
-			}
-			else if (style == Style.PingPong)
-			{
-				if (mFactor > 1f) { mFactor = Mathf.Clamp01(2f - mFactor); mDirection = -1; }
-				else if (mFactor < 0f) { mFactor = Mathf.Clamp01(-mFactor); mDirection = 1; }
-			}
-			else
-			{
-				done = mDirection > 0 ? mFactor >= 1f : mFactor <= 0f;
-				mFactor = Mathf.Clamp01(mFactor);
-			}
+			done = mFactor >= 1f;
+			mFactor = Mathf.Clamp01(mFactor);
 		}
 
-		Sample(mFactor, done);
+		OnUpdate(Ease(method, mFactor), done);
 		if (done)
 		{
 			enabled = false;
-			NotifyFinished();
-		}
-	}
-
-	// The finished listeners first, then the message to the receiver.
-	protected void NotifyFinished()
-	{
-		UITweener before = current;
-		current = this;
-		try
-		{
-			EventDelegate.Execute(onFinished);
+			// The finished listeners first, then the message to the receiver.
+			foreach (EventDelegate d in new List<EventDelegate>(onFinished)) d.Execute();
 			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 				eventReceiver.SendMessage(callWhenFinished);
-		}
-		finally
-		{
-			current = before;
 		}
 	}
 
 	/// The eased factor of a linear one, both 0..1.
-	public static float Ease(Method m, float f)
+	static float Ease(Method m, float f)
 	{
 		switch (m)
 		{
 			case Method.EaseIn: return 1f - Mathf.Cos(f * Mathf.PI * 0.5f);
 			case Method.EaseOut: return Mathf.Sin(f * Mathf.PI * 0.5f);
 			case Method.EaseInOut: return 0.5f - 0.5f * Mathf.Cos(f * Mathf.PI);
-			case Method.BounceIn: return 1f - BounceOut(1f - f);
-			case Method.BounceOut: return BounceOut(f);
 			default: return f;
 		}
-	}
-
-	// Falls to 1 and bounces back up three times, each bounce lower (parabolic arcs).
-	static float BounceOut(float f)
-	{
-		const float k = 7.5625f;
-		if (f < 1f / 2.75f) return k * f * f;
-		if (f < 2f / 2.75f) { f -= 1.5f / 2.75f; return k * f * f + 0.75f; }
-		if (f < 2.5f / 2.75f) { f -= 2.25f / 2.75f; return k * f * f + 0.9375f; }
-		f -= 2.625f / 2.75f;
-		return k * f * f + 0.984375f;
 	}
 }
 
@@ -267,7 +141,6 @@ public class TweenAlpha : UITweener
 		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
 		comp.from = comp.value;
 		comp.to = alpha;
-		if (duration <= 0f) comp.Sample(1f, false); // at the end now; the next Update reports it finished
 		return comp;
 	}
 }
@@ -294,7 +167,6 @@ public class TweenScale : UITweener
 		TweenScale comp = Begin<TweenScale>(go, duration);
 		comp.from = comp.value;
 		comp.to = scale;
-		if (duration <= 0f) comp.Sample(1f, false); // at the end now; the next Update reports it finished
 		return comp;
 	}
 }
@@ -321,7 +193,6 @@ public class TweenPosition : UITweener
 		TweenPosition comp = Begin<TweenPosition>(go, duration);
 		comp.from = comp.value;
 		comp.to = pos;
-		if (duration <= 0f) comp.Sample(1f, false); // at the end now; the next Update reports it finished
 		return comp;
 	}
 }

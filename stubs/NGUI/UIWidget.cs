@@ -1,7 +1,7 @@
 // Stands in for NGUI, the UI toolkit: a small working replacement, written from the scripts' calls.
 // The widgets: UIWidget, UIBasicSprite, UISprite, UITexture, UILabel. A widget keeps its look (colour,
-// depth, size) and, when marked changed, rebuilds its geometry through OnFill in LateUpdate, where
-// NGUI's panel would collect it for drawing.
+// depth, size); OnFill gives its geometry (a texture's quad), as NGUI's panel would collect it for
+// drawing. Nothing is drawn here.
 using System;
 using UnityEngine;
 
@@ -13,11 +13,6 @@ public class UIWidget : MonoBehaviour
 	protected int mWidth = 100;
 	protected int mHeight = 100;
 	protected Material mMaterial;
-
-	// The geometry of the last rebuild (quads: four vertices each, centred on the widget).
-	public BetterList<Vector3> geometryVerts = new BetterList<Vector3>();
-	public BetterList<Vector2> geometryUVs = new BetterList<Vector2>();
-	public BetterList<Color32> geometryCols = new BetterList<Color32>();
 
 	public Color color
 	{
@@ -88,25 +83,6 @@ public class UIWidget : MonoBehaviour
 	{
 	}
 
-	/// Rebuilds the geometry now (fresh lists each time); true when it has any.
-	public bool UpdateGeometry()
-	{
-		BetterList<Vector3> v = new BetterList<Vector3>();
-		BetterList<Vector2> u = new BetterList<Vector2>();
-		BetterList<Color32> c = new BetterList<Color32>();
-		mChanged = false;
-		OnFill(v, u, c);
-		geometryVerts = v;
-		geometryUVs = u;
-		geometryCols = c;
-		return v.size > 0;
-	}
-
-	protected virtual void LateUpdate()
-	{
-		if (mChanged) UpdateGeometry();
-	}
-
 	// Adds one quad of the widget's size around its centre, with the given texture rectangle and
 	// colours for the top and bottom edges.
 	protected void FillQuad(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols,
@@ -151,11 +127,6 @@ public class UIBasicSprite : UIWidget
 		return new Color(mColor.r * g.r, mColor.g * g.g, mColor.b * g.b, mColor.a * g.a);
 	}
 
-	protected void FillImage(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols, Rect uv)
-	{
-		// Every type is drawn as one stretched quad here (no borders, tiling or fill amount).
-		FillQuad(verts, uvs, cols, uv, EdgeColor(true), EdgeColor(false));
-	}
 }
 
 /// A sprite of an atlas, by name.
@@ -195,15 +166,6 @@ public class UISprite : UIBasicSprite
 		if (sd != null) SetDimensions(sd.width, sd.height);
 	}
 
-	public override void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
-	{
-		UISpriteData sd = GetAtlasSprite();
-		Texture tex = mainTexture;
-		if (sd == null || tex == null) return;
-		// Atlas rectangles count y from the top; texture coordinates from the bottom.
-		Rect px = new Rect(sd.x, tex.height - sd.y - sd.height, sd.width, sd.height);
-		FillImage(verts, uvs, cols, NGUIMath.ConvertToTexCoords(px, tex.width, tex.height));
-	}
 }
 
 /// A whole texture: set directly, or the main texture of its material.
@@ -237,7 +199,7 @@ public class UITexture : UIBasicSprite
 	public override void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
 	{
 		if (mainTexture == null) return;
-		FillImage(verts, uvs, cols, new Rect(0f, 0f, 1f, 1f));
+		FillQuad(verts, uvs, cols, new Rect(0f, 0f, 1f, 1f), EdgeColor(true), EdgeColor(false));
 	}
 }
 

@@ -61,7 +61,7 @@ namespace OnePF
 		public JSON ToJSON(string key) { return (this[key] as JSON) ?? new JSON(); }
 		public JSON[] ToArray(string key) { return ToArray<JSON>(key); }
 
-		/// <summary>The array at key with each element converted to T (int, float, string, bool, JSON); missing gives an empty array.</summary>
+		/// <summary>The array at key with each element converted to T (int, float, string, JSON); missing gives an empty array.</summary>
 		public T[] ToArray<T>(string key)
 		{
 			IList list = this[key] as IList;
@@ -114,10 +114,7 @@ namespace OnePF
 		static object Convert(object v, Type t)
 		{
 			if (t == typeof(int)) return (int)ToNumber(v);
-			if (t == typeof(long)) return (long)ToNumber(v);
 			if (t == typeof(float)) return (float)ToNumber(v);
-			if (t == typeof(double)) return ToNumber(v);
-			if (t == typeof(bool)) return ToBool(v);
 			if (t == typeof(string)) return ToText(v);
 			if (t == typeof(JSON)) return (v as JSON) ?? new JSON();
 			if (v == null || t.IsInstanceOfType(v)) return v;

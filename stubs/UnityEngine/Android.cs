@@ -33,8 +33,6 @@ namespace UnityEngine
 		/// <summary>The Java class, or for a returned object the call that gave it.</summary>
 		public string className { get; private set; }
 
-		public bool disposed { get; private set; }
-
 		public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
 
 		public T Call<T>(string methodName, params object[] args) { return Answer<T>(Invoke(methodName, args)); }
@@ -47,7 +45,7 @@ namespace UnityEngine
 
 		public T GetStatic<T>(string fieldName) { return Answer<T>(Field(fieldName)); }
 
-		public void Dispose() { disposed = true; }
+		public void Dispose() { }
 
 		public override string ToString() { return className; }
 

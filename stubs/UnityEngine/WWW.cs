@@ -80,13 +80,6 @@ namespace UnityEngine
 			return Uri.UnescapeDataString(s.Replace('+', ' '));
 		}
 
-		/// <summary>Escapes for a query string, a space written as '+'.</summary>
-		public static string EscapeURL(string s)
-		{
-			if (s == null) return null;
-			return Uri.EscapeDataString(s).Replace("%20", "+");
-		}
-
 		async Task Fetch(string address)
 		{
 			try
