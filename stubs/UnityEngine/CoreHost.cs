@@ -262,10 +262,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	/// <summary>A coroutine that yields one of these waits while keepWaiting is true.</summary>
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -285,18 +281,11 @@ namespace UnityEngine
 		float m_waitUntil;
 		int m_frame;
 		internal bool finished;
-		internal string methodName;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_owner = owner;
 			m_stack.Push(routine);
-		}
-
-		internal bool Runs(IEnumerator routine)
-		{
-			foreach (IEnumerator e in m_stack) if (e == routine) return true;
-			return false;
 		}
 
 		internal void Stop()
@@ -369,15 +358,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float timeScale = 1f;
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-	}
-
-	public enum RuntimePlatform
-	{
-		Android,
-		IPhonePlayer,
-		LinuxPlayer
 	}
 
 	public static class Application
@@ -385,7 +365,6 @@ namespace UnityEngine
 		static string s_persistentDataPath;
 
 		public static bool isPlaying = true;
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isQuitting { get; internal set; }
 		public static string lastOpenedURL { get; private set; }
 
@@ -438,7 +417,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
 		public static void LogException(Exception e) { Write("Exception: ", e); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 
 		static void Write(string prefix, object message)
 		{

@@ -69,14 +69,6 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			Object o = Instantiate(original);
-			GameObject go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
-			if (go != null) go.transform.SetParent(parent, false);
-			return o;
-		}
-
 		/// <summary>Takes effect at the end of the frame, or after delay seconds of game time.</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -104,8 +96,6 @@ namespace UnityEngine
 			return (Object[])array;
 		}
 
-		public static Object[] FindObjectsOfType(Type type) { return FindSceneObjectsOfType(type); }
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			List<Object> found = Host.FindAll(typeof(T));
@@ -122,21 +112,18 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			m_transform = new Transform();
 			m_transform.m_gameObject = this;
 			m_components.Add(m_transform);
 			Host.Register(this);
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return m_transform; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_activeSelf; } }
-		public string tag = "Untagged";
-		public int layer;
 
 		public bool activeInHierarchy
 		{
@@ -213,16 +200,6 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.ChildList()) Collect(child.gameObject, includeInactive, list);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
 		/// <summary>The first active object of that name, or null.</summary>
 		public static GameObject Find(string name)
 		{
@@ -232,8 +209,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		/// <summary>A prefab put into Resources: out of the scene, with no life cycle of its own.</summary>
 		internal bool isAsset { get { return m_transform.root.gameObject.m_asset; } }
@@ -284,8 +259,6 @@ namespace UnityEngine
 			set { if (m_gameObject == null) base.name = value; else m_gameObject.name = value; }
 		}
 
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
@@ -293,8 +266,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return m_gameObject.CompareTag(t); }
 		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
@@ -346,52 +317,20 @@ namespace UnityEngine
 			return c;
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			MethodInfo m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
+			MethodInfo m = Messages.Find(GetType(), methodName, 0);
 			if (m == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			IEnumerator routine = (IEnumerator)m.Invoke(this, value != null ? new object[] { value } : null);
-			Coroutine c = StartCoroutine(routine);
-			if (c != null) c.methodName = methodName;
-			return c;
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in m_coroutines.ToArray()) if (c.methodName == methodName) c.Stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_coroutines.ToArray()) if (c.Runs(routine)) c.Stop();
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.Stop();
+			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in m_coroutines.ToArray()) c.Stop();
-		}
-
-		/// <summary>Sends methodName to this behaviour after time seconds.</summary>
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-
-		IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Messages.Invoke(this, methodName, null, false);
 		}
 	}
 
@@ -402,8 +341,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition = Vector3.zero;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
-		public Quaternion rotation = Quaternion.identity;
 
 		internal List<Transform> ChildList() { return new List<Transform>(m_children); }
 
@@ -438,27 +375,6 @@ namespace UnityEngine
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-
-		public void SetAsLastSibling()
-		{
-			if (m_parent == null) return;
-			m_parent.m_children.Remove(this);
-			m_parent.m_children.Add(this);
-		}
-
-		public Transform Find(string n)
-		{
-			foreach (Transform c in m_children) if (c.name == n) return c;
-			return null;
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true;
-			return false;
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); }
@@ -572,7 +488,6 @@ namespace UnityEngine
 			go.m_activeSelf = false;
 			map[source] = go;
 			map[source.transform] = go.transform;
-			go.tag = source.tag;
 			go.transform.localPosition = source.transform.localPosition;
 			go.transform.localScale = source.transform.localScale;
 			if (parent != null) go.transform.SetParent(parent, false);
