@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +56,16 @@ public abstract class GameTest : IDisposable
 		}
 		catch (IOException)
 		{
+		}
+	}
+
+	/// <summary>Frames, with real time for the background downloads, until done (10 s at most).</summary>
+	protected static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+		{
+			Host.Step(1f / 30f);
+			Thread.Sleep(10);
 		}
 	}
 

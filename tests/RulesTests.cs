@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using Ad = AdsRate.Advertisers;
@@ -18,16 +17,6 @@ public class RulesTests : GameTest
 		Player p = new PlayerMobile();
 		p.init(null);
 		return p;
-	}
-
-	/// <summary>Frames, with real time for the background downloads, until done.</summary>
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++)
-		{
-			Host.Step(1f / 30f);
-			Thread.Sleep(10);
-		}
 	}
 
 	static UIAtlas Atlas(string sprite)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -67,17 +66,6 @@ public class ServiceTests : GameTest
 	static void SetStatic(Type type, string field, object value)
 	{
 		type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
-	}
-
-	/// <summary>Frames until done, as downloads finish in real time (at most 10 s).</summary>
-	static void RunUntil(Func<bool> done)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (!done() && watch.Elapsed.TotalSeconds < 10)
-		{
-			Host.Step(1f / 30f);
-			Thread.Sleep(5);
-		}
 	}
 
 	static LobbyHudHandler Hud()
