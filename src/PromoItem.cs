@@ -33,7 +33,6 @@ public class PromoItem : MonoBehaviour
 		int _extensionIndex = imageName.IndexOf("__");
 		
 		labelName.text = imageName.Substring(_extensionIndex + 2, imageName.Length - (_extensionIndex + 2) - PromoController.Extension.Length);
-		LoadFromCache(imageName);	
 		
 		// The PlayerPrefs value is "link isNew package type" separated by spaces. A package or
 		// link that contains a space shifts these fields.
@@ -54,6 +53,7 @@ public class PromoItem : MonoBehaviour
 		{
 			labelName.color = Color.green;
 		}
+		LoadFromCache(imageName);
 	}
 	
 	void LoadFromCache(string imgName)
@@ -62,8 +62,6 @@ public class PromoItem : MonoBehaviour
 		texture2D.LoadImage(File.ReadAllBytes(PromoController.FullPath + imgName));
 		Material material = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = texture2D };
 		texture.material = material;
-		// is_new is still false at this point because LoadFromCache runs before info[1] is read,
-		// so the pulse tween is skipped here.
 		if (!is_new) return;
 		TweenScale tween = TweenScale.Begin(texture.gameObject, 1.0f, texture.transform.localScale * 1.1f);
 		tween.from = texture.transform.localScale;

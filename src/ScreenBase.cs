@@ -32,6 +32,20 @@ public class ScreenBase : MonoBehaviour
 		ScreenManager.ScreenIsLoaded (GetScreenType ());
 	}
 
+	/// <summary>
+	/// The back key closes the queued window that is up, or else goes to the screen's OnBack.
+	/// </summary>
+	void Update ()
+	{
+		if (Input.GetKeyDown (KeyCode.Escape)) {
+			if (WindowManager.current_window != null) {
+				WindowManager.press_back ();
+			} else {
+				OnBack ();
+			}
+		}
+	}
+
 	public virtual void OnBack ()
 	{
 	}

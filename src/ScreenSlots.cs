@@ -72,6 +72,7 @@ public class ScreenSlots : ScreenBase
 				AdsManager.ShowStatic ();
 			}
 		}
+		AdsManager.ShowBanner ();
 	}
 
 	void openWheel (EScreen screen)

@@ -20,8 +20,7 @@ public class TimerManager
 	}
 
 	/// <summary>
-	/// Reads the timer's end again. PlayerMobile.init calls it before World.player is set;
-	/// StartTimers reads it later.
+	/// Reads the timer's end again; PlayerMobile calls it when it resets a timer's end.
 	/// </summary>
 	public static void TimerStart (ETimer timer)
 	{

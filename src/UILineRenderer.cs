@@ -101,8 +101,8 @@ public class UILineRenderer : UITexture
 	{
 	    Vector3 _v = v;
 
-	    float sin = Mathf.Sin(angle);
-	    float cos = Mathf.Cos(angle);
+	    float sin = Mathf.Sin(angle * Mathf.Deg2Rad);
+	    float cos = Mathf.Cos(angle * Mathf.Deg2Rad);
 
 		float tx = _v.x;
 		float ty = _v.y;

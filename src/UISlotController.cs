@@ -286,8 +286,8 @@ public class UISlotController : MonoBehaviour
 
 		float need = GameData.experience_for_levelup (player.get_level ());
 		while (need > 0 && player.get_experience () >= need) {
-			player.update_experience (-need);
 			int level = player.update_level ();
+			player.update_experience (-need);
 			player.update_monets (GameData.revard_for_levelup (level));
 			need = GameData.experience_for_levelup (level);
 		}
@@ -434,7 +434,7 @@ public class UISlotController : MonoBehaviour
 
 		if (result.cost > 0) {
 			if (result.win >= 30f * result.cost) {
-				SoundManager.PlayFX ("double_loop");
+				SoundManager.PlayFX ("mega_win");
 				WindowManager.show_window (EGameWindow.wnd_mega_win, new float[]{ result.win, result.win / result.cost, 10, 30 });
 			} else if (result.win >= 10f * result.cost) {
 				SoundManager.PlayFX ("double_loop");
@@ -557,6 +557,9 @@ public class UISlotController : MonoBehaviour
 		UISpinButton.AutoMode = on;
 		if (on && !isPlaying) {
 			Spin ();
+		} else if (!on && !isPlaying && OnStopEvent != null) {
+			// Between auto spins nothing else frees the handle that the last stop left locked.
+			OnStopEvent ();
 		}
 	}
 

@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The daily fortune wheel. A spin picks one sector at random: coins, or a bonus percent on the
-/// next shop purchase.
+/// The daily fortune wheel. A spin picks one sector at random: coins, or a bonus percent on every
+/// shop purchase until a later spin sets another.
 /// </summary>
 public class Wheel : MonoBehaviour
 {
@@ -40,10 +40,7 @@ public class Wheel : MonoBehaviour
 	private bool m_spinning;
 
 	// The sector of the last spin, null before the first.
-	public Sector lastSector
-	{
-		get; private set;
-	}
+	public Sector lastSector;
 
 	public void openWheel (bool daily, bool spinNow)
 	{

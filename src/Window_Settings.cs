@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class Window_Settings : WindowBase
 {
-	public const string SHOW_HANDLE = "SHOW_HANDLE";
-
 	// Shows the handle state, when set.
 	public UILabel handleLabel;
 
@@ -20,8 +18,8 @@ public class Window_Settings : WindowBase
 
 	public void on_button_handle ()
 	{
-		bool show = PlayerPrefs.GetInt (SHOW_HANDLE, 1) == 0;
-		PlayerPrefs.SetInt (SHOW_HANDLE, show ? 1 : 0);
+		bool show = PlayerPrefs.GetInt ("SHOW_HANDLE", 1) == 0;
+		PlayerPrefs.SetInt ("SHOW_HANDLE", show ? 1 : 0);
 		PlayerPrefs.Save ();
 
 		// The open slots screen follows at once.
@@ -35,7 +33,7 @@ public class Window_Settings : WindowBase
 	void UpdateLabel ()
 	{
 		if (handleLabel != null) {
-			handleLabel.text = PlayerPrefs.GetInt (SHOW_HANDLE, 1) == 0 ? "OFF" : "ON";
+			handleLabel.text = PlayerPrefs.GetInt ("SHOW_HANDLE", 1) == 0 ? "OFF" : "ON";
 		}
 	}
 }

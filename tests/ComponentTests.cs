@@ -24,7 +24,7 @@ public class ComponentTests : GameTest
 		Host.Step(0.1f);
 
 		// Each drag is pressed, pulled down over a few frames and released.
-		foreach (float drag in new[] { 30f, 150f })
+		void Pull(float drag)
 		{
 			Input.mousePosition = new Vector3(0, 500);
 			go.SendMessage("OnPress", true);
@@ -33,15 +33,23 @@ public class ComponentTests : GameTest
 			Host.Run(0.1f);
 			go.SendMessage("OnPress", false);
 			Host.Step(0.02f);
-			if (drag < 100)
-			{
-				Assert.Equal("handle stick_01", stick.spriteName);
-				Assert.False(UISlotController.isPlaying);
-				Assert.Equal(200000f, World.player.get_monets());
-			}
 		}
+		Pull(30f);
+		Assert.Equal("handle stick_01", stick.spriteName);
+		Assert.False(UISlotController.isPlaying);
+		Assert.Equal(200000f, World.player.get_monets());
+		Pull(150f);
 		Assert.True(UISlotController.isPlaying);
 		Assert.Equal(200000f - 25f, World.player.get_monets());
+
+		// Auto-spin turned off in the pause after its spin frees the handle again.
+		UISlotController.instance.SetAutoSpinMode(true);
+		RunUntil(() => !UISlotController.isPlaying);
+		UISlotController.instance.SetAutoSpinMode(false);
+		float coins = World.player.get_monets();
+		Pull(150f);
+		Assert.True(UISlotController.isPlaying);
+		Assert.Equal(coins - 25f, World.player.get_monets());
 	}
 
 	[Fact]

@@ -84,18 +84,27 @@ public class ScreenTests : GameTest
 	}
 
 	[Fact]
-	public void Back_ends_auto_spin_first_then_quits()
+	public void The_back_key_ends_auto_spin_first_closes_a_window_up_and_else_quits()
 	{
 		SlotsPrefab();
+		WindowPrefab<Window_Settings>(EGameWindow.wnd_settings);
 		Boot();
 		UISlotController.instance.SetAutoSpinMode(true);
-		Slots().OnBack();
+		Host.PressKey(KeyCode.Escape);
+		Host.Step(0.1f);
 		Assert.False(UISpinButton.AutoMode);
 		Assert.False(Application.isQuitting);
 
 		Host.Run(4f);
 		Assert.Equal(1, PlayerPrefs.GetInt(Player.TOTAL_SPIN));
-		Slots().OnBack();
+		Slots().lobbyHudHandler.on_button_settings();
+		Host.PressKey(KeyCode.Escape);
+		Host.Step(0.1f);
+		Assert.Empty(Shown());
+		Assert.False(Application.isQuitting);
+
+		Host.PressKey(KeyCode.Escape);
+		Host.Step(0.1f);
 		Assert.True(Application.isQuitting);
 	}
 

@@ -266,6 +266,8 @@ public class ServiceTests : GameTest
 			// The feed's new promo is shown green.
 			Assert.Equal(Color.green, alpha.labelName.color);
 			Assert.NotEqual(Color.green, beta.labelName.color);
+			Assert.NotNull(alpha.texture.GetComponent<TweenScale>()); // and pulses
+			Assert.Null(beta.texture.GetComponent<TweenScale>());
 			Assert.True(beta.downloadSprite.activeSelf); // not on the device
 			alpha.on_download_clik();
 			Assert.Equal("http://store.test/alpha?id", Application.lastOpenedURL);
@@ -309,6 +311,18 @@ public class ServiceTests : GameTest
 			Host.Run(8f);
 			Assert.Null(WindowManager.current_window);
 		}
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void The_slots_screen_loads_the_ad_banner_unless_ads_are_disabled(bool disabled)
+	{
+		World.SetBool("disable ads", disabled);
+		SlotsPrefab();
+		Boot();
+		object banner = typeof(AdsManager).GetField("bannerView", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Assert.Equal(!disabled, banner != null);
 	}
 
 	[Fact]

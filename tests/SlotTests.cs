@@ -178,6 +178,7 @@ public class SlotTests : GameTest
 		LobbyHudHandler hud = Screen().lobbyHudHandler;
 		player.set_tiny_jackpot_add(100f);
 		player.set_huge_jackpot_add(200f);
+		ResourcesManager.instance.sounds = new[] { new AudioClip { name = "mega_win" }, new AudioClip { name = "double_loop" } };
 
 		for (int j = 0; j < 2; j++)
 		{
@@ -197,6 +198,10 @@ public class SlotTests : GameTest
 				Assert.Equal(0f, player.get_tiny_jackpot_add());
 				Assert.Equal(200.4375, player.get_huge_jackpot_add(), 3);
 				Assert.Equal("1250", hud.tinyJackpotAmountLabel.text);
+				// 54 times the cost is a mega win, with its own sound.
+				AudioSource[] fx = GameObject.Find("SoundManager").GetComponents<AudioSource>();
+				Assert.Contains(fx, a => a.isPlaying && a.clip.name == "mega_win");
+				Assert.DoesNotContain(fx, a => a.isPlaying && a.clip.name == "double_loop");
 			}
 			else
 			{
@@ -232,6 +237,8 @@ public class SlotTests : GameTest
 		lr.OnFill(verts, new BetterList<Vector2>(), new BetterList<Color32>());
 		// The texture's own quad, then one quad per segment.
 		Assert.Equal(4 + 6 * 4, verts.size);
+		// The first segment is straight: its start is as wide as the line.
+		Assert.Equal(40f, Vector3.Distance(verts[4], verts[5]), 2);
 		for (int s = 0; s < 6; s++)
 		{
 			int q = 4 + 4 * s;
@@ -251,10 +258,11 @@ public class SlotTests : GameTest
 		}
 	}
 
-	/// <summary>The point beside at, on the given side of the segment a-b, on its edge (the line is 40 wide).</summary>
+	/// <summary>The point beside at, 20 to the left (90) or right (-90) of the segment a-b, on its edge (the line is 40 wide).</summary>
 	static Vector3 Edge(Vector3 at, Vector3 a, Vector3 b, float angle)
 	{
-		return at + UILineRenderer.RotateVector((b - a).normalized * 20f, angle);
+		Vector3 d = (b - a).normalized * 20f;
+		return at + (angle > 0 ? new Vector3(-d.y, d.x) : new Vector3(d.y, -d.x));
 	}
 
 	static void OnEdge(Vector3 v, Vector3 a, Vector3 b, float angle)

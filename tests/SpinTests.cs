@@ -64,6 +64,8 @@ public class SpinTests : GameTest
 		Assert.Equal(2, player.get_level());
 		Assert.Equal(15f, player.get_experience(), 3);
 		Assert.Equal(Mathf.Ceil(1020f - 25f + 500f + LinesPay(slot.lastResult)), player.get_monets());
-		Assert.Equal("2", ((ScreenSlots)ScreenManager.get_current_screen()).lobbyHudHandler.labelLevel.text);
+		LobbyHudHandler hud = ((ScreenSlots)ScreenManager.get_current_screen()).lobbyHudHandler;
+		Assert.Equal("2", hud.labelLevel.text);
+		Assert.Equal(15f / GameData.experience_for_levelup(2), hud.expProgress.value, 5);
 	}
 }

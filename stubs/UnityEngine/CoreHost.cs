@@ -23,6 +23,12 @@ namespace UnityEngine
 			s_posted.Add(action);
 		}
 
+		/// <summary>Presses the key for the next frame, as the Android back button is Escape.</summary>
+		public static void PressKey(KeyCode key)
+		{
+			Input.Press(key);
+		}
+
 		public static void Run(float seconds, float dt = 1f / 30f)
 		{
 			for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt);

@@ -1,5 +1,5 @@
 // Stands in for the device side of UnityEngine: Screen (size, autorotation flags, sleep timeout), SleepTimeout,
-// Input (a mouse position that the host sets) and SystemInfo.deviceUniqueIdentifier. A Host.Reset puts them back
+// Input (a mouse position and key presses that the host sets) and SystemInfo.deviceUniqueIdentifier. A Host.Reset puts them back
 // to their start values.
 using System;
 using System.Security.Cryptography;
@@ -40,10 +40,31 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static Input() { Host.OnReset += () => mousePosition = Vector3.zero; }
+		static Input() { Host.OnReset += () => { mousePosition = Vector3.zero; s_keyFrame = -1; }; }
+
+		static KeyCode s_key;
+		static int s_keyFrame = -1;
 
 		/// <summary>Pointer position in screen pixels; the host (or a test) moves it.</summary>
 		public static Vector3 mousePosition { get; set; }
+
+		/// <summary>True during the one frame after Host.PressKey pressed the key.</summary>
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return key == s_key && Time.frameCount == s_keyFrame;
+		}
+
+		internal static void Press(KeyCode key)
+		{
+			s_key = key;
+			s_keyFrame = Time.frameCount + 1;
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Escape = 27,
 	}
 
 	public static class SystemInfo
