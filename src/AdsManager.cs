@@ -56,6 +56,7 @@ public class AdsManager : MonoBehaviour
 
 		// These defaults apply until the first successful fetch saves the server values.
 		AdsManager.interstitialOnOpen = (PlayerPrefs.GetInt ("interstitial_on_open", 0) == 1);
+		AdsManager.lobbyInterstitial = PlayerPrefs.GetInt ("lobby_interstitial", 0);
 		AdsManager.lobbyInterstitialChance = PlayerPrefs.GetInt ("lobby_interstitial_chance", 100);
 		AdsManager.limitPerDay = PlayerPrefs.GetInt ("daily_rewarded_limit", 10);
 
@@ -239,6 +240,7 @@ public class AdsManager : MonoBehaviour
             return;
         }
             
+        remainingRewardedVideoAdvertisers.Remove(AdsRate.Advertisers.Admob);
         rewardBasedVideo.Show();
 		// Expects a window to be open. The current window is hidden after the ad is started.
 		WindowManager.current_window.hide ();

@@ -23,10 +23,11 @@ public class AndroidConfig {
 		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject ca = up.GetStatic<AndroidJavaObject> ("currentActivity");
 		AndroidJavaObject packageManager = ca.Call<AndroidJavaObject> ("getPackageManager");
-		// The package manager gives no launch intent for a package that is not installed, so
-		// startActivity would then receive null.
+		// The package manager gives no launch intent for a package that is not installed, and
+		// then nothing is started.
 		AndroidJavaObject launchIntent = packageManager.Call<AndroidJavaObject> ("getLaunchIntentForPackage", packageName);
-		ca.Call("startActivity", launchIntent);
+		if (launchIntent != null)
+			ca.Call("startActivity", launchIntent);
 	}
 
 	public List<string> ListAppsOnDeviceFromList() {
@@ -48,17 +49,13 @@ public class AndroidConfig {
 			contextClass = new AndroidJavaClass ("android.content.Context");
 		}
 		
-		// The network info is fetched once and cached. Later calls report the state captured on
-		// that first call, not the current connection.
-		if (mNetworkInfo == null) {
-			using (AndroidJavaObject ca = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity")) {
-				AndroidJavaObject serviceManager = ca.Call<AndroidJavaObject> ("getSystemService", contextClass.GetStatic<string>("CONNECTIVITY_SERVICE"));	
-				mNetworkInfo = serviceManager.Call<AndroidJavaObject>("getActiveNetworkInfo");
-			}
+		// The network info is fetched on each call, so it tells the current connection.
+		using (AndroidJavaObject ca = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity")) {
+			AndroidJavaObject serviceManager = ca.Call<AndroidJavaObject> ("getSystemService", contextClass.GetStatic<string>("CONNECTIVITY_SERVICE"));	
+			mNetworkInfo = serviceManager.Call<AndroidJavaObject>("getActiveNetworkInfo");
 		}
-		// When there is no active network, the cached info is null, so this call cannot return a
-		// type name.
-		return mNetworkInfo.Call<string> ("getTypeName");
+		// When there is no active network, there is no type name.
+		return mNetworkInfo != null ? mNetworkInfo.Call<string> ("getTypeName") : string.Empty;
 	}
 
 	public bool isConnected() {
@@ -66,12 +63,10 @@ public class AndroidConfig {
 			contextClass = new AndroidJavaClass ("android.content.Context");
 		}
 		
-		if (mNetworkInfo == null) {
-			using (AndroidJavaObject ca = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity")) {
-				AndroidJavaObject serviceManager = ca.Call<AndroidJavaObject> ("getSystemService", contextClass.GetStatic<string>("CONNECTIVITY_SERVICE"));	
-				mNetworkInfo = serviceManager.Call<AndroidJavaObject>("getActiveNetworkInfo");
-			}
-		}		
+		using (AndroidJavaObject ca = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity")) {
+			AndroidJavaObject serviceManager = ca.Call<AndroidJavaObject> ("getSystemService", contextClass.GetStatic<string>("CONNECTIVITY_SERVICE"));	
+			mNetworkInfo = serviceManager.Call<AndroidJavaObject>("getActiveNetworkInfo");
+		}
 		// The null check makes a missing active network count as not connected.
 		return (mNetworkInfo != null && mNetworkInfo.Call<bool> ("isConnected"));
 	}

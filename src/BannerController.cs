@@ -150,6 +150,9 @@ public class BannerController : MonoBehaviour
 		}
 		if (_instance.banner_was_show)
 			return false;
+		// Not until every banner image has been downloaded or has failed.
+		if (_instance.counter > 0)
+			return false;
 		if (bannerList.Count == 0)
 		{
 			return false;

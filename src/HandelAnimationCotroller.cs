@@ -93,12 +93,12 @@ public class HandelAnimationCotroller : MonoBehaviour {
 
 		// A short recoil of one frame back and forth plays only after a full release.
 		if (pulledFarEnught && isUp) {
-			handlePos--;
+			handlePos++;
 			updatePositionSprite();
 
 			yield return new WaitForSeconds(0.02f);
 
-			handlePos++;
+			handlePos--;
 			updatePositionSprite();
 
 			pulledFarEnught = false;

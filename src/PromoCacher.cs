@@ -158,17 +158,18 @@ public class PromoCacher : MonoBehaviour
 				Directory.CreateDirectory(PromoController.FullPath);
 			}
 			File.WriteAllBytes(PromoController.FullPath + imgName, texture.EncodeToPNG());
-			
-			www.Dispose();
-			downloadQueue--;
-			if (downloadQueue <= 0)
+			Destroy(texture);
+		}
+		// A failed image is counted off too, so the others still come ready.
+		www.Dispose();
+		downloadQueue--;
+		if (downloadQueue <= 0)
+		{
+			if (OnPromoReady != null)
 			{
-				if (OnPromoReady != null)
-				{
-					OnPromoReady();
-				}
-				Destroy(gameObject);
+				OnPromoReady();
 			}
+			Destroy(gameObject);
 		}
 	}
 	

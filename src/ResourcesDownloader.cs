@@ -128,6 +128,8 @@ public class ResourcesDownloader : MonoBehaviour
 		else
 		{
 			Debug.Log( "Error load bundle - "+ w.error + "  " + resInfo.type );	
+			// A failed load leaves the cache, so the next Download tries again.
+			cache.Remove(resInfo.name);
 		}		
 		
 		if(w != null) w.Dispose();

@@ -36,11 +36,10 @@ public class ResourcesManager :  MonoBehaviour
 		GameObject go = null;
 		foreach(GameObject p in prefabs)
 		{
-			go = p;
-			// If no name matches, the loop ends on the last element, so the last prefab is
-			// returned rather than null.
-			if(go.name == name)
+			// If no name matches, null is returned.
+			if(p.name == name)
 			{
+				go = p;
 				break;
 			}
 		}
@@ -54,11 +53,10 @@ public class ResourcesManager :  MonoBehaviour
 		AudioClip sound = null;
 		foreach(AudioClip s in sounds)
 		{
-			sound = s;
-			// As with prefabs, an unmatched name returns the last clip, and an empty array returns
-			// null.
-			if(sound.name == name)
+			// As with prefabs, an unmatched name returns null.
+			if(s.name == name)
 			{
+				sound = s;
 				break;
 			}
 		}

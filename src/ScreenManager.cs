@@ -20,8 +20,7 @@ public class ScreenManager
 		string name = screen.ToString ();
 		GameObject prefab = ResourcesManager.instance != null ? ResourcesManager.instance.LoadPrefab (name) : null;
 
-		// LoadPrefab answers the last prefab when none matches, so only an exact name counts.
-		if (prefab == null || prefab.name != name) {
+		if (prefab == null) {
 			Debug.LogError ("Screen prefab not found: " + name);
 			return;
 		}

@@ -68,9 +68,7 @@ public class SoundManager
 		if (ResourcesManager.instance == null)
 			return null;
 
-		// LoadSound answers the last clip when none matches, so only an exact name counts.
-		AudioClip clip = ResourcesManager.instance.LoadSound (name);
-		return clip != null && clip.name == name ? clip : null;
+		return ResourcesManager.instance.LoadSound (name);
 	}
 
 	static void EnsureObject ()

@@ -19,14 +19,13 @@ public class UILineRenderer : UITexture
 
 	public override void OnFill (BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
 	{
-		base.OnFill(verts, uvs, cols);
 		Texture tex = mainTexture;
 
 		if (tex != null) {
 			// Needs at least two points; each segment adds one quad.
 			if ( points.Length <= 1 ) return;
 			// The whole texture is stretched along the full line.
-			Rect region = NGUIMath.ConvertToTexCoords(new Rect(0,0,100,100), tex.width, tex.height);
+			Rect region = NGUIMath.ConvertToTexCoords(new Rect(0,0,tex.width,tex.height), tex.width, tex.height);
 			int index = 0;
 			Vector3 op1 = Vector3.zero;
 			Vector3 op2 = Vector3.zero;
@@ -119,7 +118,9 @@ public class UILineRenderer : UITexture
 		Vector3 v1_2_ = v1_2 + (v1_2 - v1_1).normalized * 100f;
 		Vector3 v2_1_ = v2_1 + (v2_1 - v2_2).normalized * 100f;
 		Vector3 v2_2_ = v2_2 + (v2_2 - v2_1).normalized * 100f;
-		return getPointOfIntersection(v1_1_, v1_2_, v2_1_, v2_2_);
+		Vector3 cross = getPointOfIntersection(v1_1_, v1_2_, v2_1_, v2_2_);
+		// Edges that do not cross in range, as parallel ones do, keep the segment's own end.
+		return cross == v1_2_ ? v1_2 : cross;
 	}
 
 	private Vector3 getPointOfIntersection(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4)
@@ -136,7 +137,7 @@ public class UILineRenderer : UITexture
             return new Vector3(rs_x, rs_y, this.transform.localPosition.z);
 
         }
-        // If the edges do not cross within range, the segment end point is used.
+        // If the edges do not cross within range, the end of the first edge is given.
         return p2;
     }
 

@@ -13,6 +13,7 @@ public class UITextureDownloader : MonoBehaviour
 	string fool_name = string.Empty;
 	
 	public bool unload_on_destroy = true;
+	Material material; // the one made here, not one the scene gave
 
 	void Awake()
 	{
@@ -35,8 +36,9 @@ public class UITextureDownloader : MonoBehaviour
 			UITexture panel = this.gameObject.GetComponent<UITexture>();
 			if(panel != null)
 			{
-				// A new material is made on each callback and is only destroyed in OnDestroy.
-				panel.material = new Material(Shader.Find(transparent ? "Unlit/Transparent Colored" : "Unlit/Texture"));
+				// A new material is made on each callback; the one before it is destroyed.
+				if(material != null) DestroyImmediate(material);
+				panel.material = material = new Material(Shader.Find(transparent ? "Unlit/Transparent Colored" : "Unlit/Texture"));
 				panel.material.mainTexture = (Texture2D)sender;
 				if(use_pixel_perfect) 
 					panel.MakePixelPerfect();				
@@ -51,9 +53,9 @@ public class UITextureDownloader : MonoBehaviour
 	void OnDestroy()
 	{
 		UITexture tex = this.gameObject.GetComponent<UITexture>();
-		if(tex != null)
+		if(tex != null && material != null)
 		{
-			DestroyImmediate(tex.material);
+			DestroyImmediate(material);
 		}
 		
 		// The cache is shared per name, so unloading here also invalidates the texture for any

@@ -29,10 +29,12 @@ public class WebTextureDownloader : MonoBehaviour
 		
 		yield return w;
 		
-		if (w.error == null && w.texture != null)
+		// Each read of w.texture makes a new texture, so it is read once.
+		Texture2D texture = w.error == null ? w.texture : null;
+		if (texture != null)
 		{
 			if (callback != null)
-				callback(w.texture, null);
+				callback(texture, null);
 		}
 		else
 		{

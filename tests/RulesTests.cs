@@ -177,7 +177,7 @@ public class RulesTests : GameTest
 	}
 
 	[Fact]
-	public void A_texture_not_in_Resources_waits_on_the_bundle_path_and_queued_callbacks_get_the_load()
+	public void A_texture_not_in_Resources_waits_on_the_bundle_path_and_a_failed_load_is_tried_again()
 	{
 		List<object> first = new List<object>(), queued = new List<object>();
 		StringWriter log = new StringWriter();
@@ -201,13 +201,11 @@ public class RulesTests : GameTest
 		Assert.Contains("Error load bundle", log.ToString());
 		Assert.Empty(queued);
 
-		// The load completing notifies every callback waiting on the name.
+		// The failed name is asked again, and now found.
 		Texture2D tex = new Texture2D(2, 2);
 		Resources.Add("bg_missing", tex);
-		FieldInfo cache = typeof(ResourcesDownloader).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static);
-		ResourcesDownloader.DownloadFromResources(((Dictionary<string, ResourceInfo>)cache.GetValue(null))["bg_missing"]);
+		ResourcesDownloader.Download("bg_missing", EResourceType.texture, (s, e) => queued.Add(s));
 		Assert.Equal(new object[] { tex }, queued);
-		Assert.Same(tex, first[first.Count - 1]);
 
 		bool called = false;
 		ResourcesDownloader.Download(string.Empty, EResourceType.atlas, (s, e) => called = true);

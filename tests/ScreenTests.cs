@@ -164,6 +164,8 @@ public class ScreenTests : GameTest
 		Assert.Empty(Shown());
 		Assert.True(listDone);
 		Assert.Equal(new[] { EGameWindow.wnd_help, EGameWindow.wnd_promo }, closed);
+		// A window with no prefab of its name gets none, not another window's.
+		Assert.Null(ResourcesManager.instance.LoadPrefab(EGameWindow.wnd_settings.ToString()));
 	}
 
 	[Fact]

@@ -276,7 +276,43 @@ public class ServiceTests : GameTest
 			PromoItem.onDeviceList.Add("com.beta"); // now installed
 			beta.on_download_clik();
 			Assert.Contains("com.unity3d.player.UnityPlayer.currentActivity.getPackageManager().getLaunchIntentForPackage(com.beta)", AndroidJavaObject.calls);
+			AndroidJavaObject.answers["getLaunchIntentForPackage"] = null; // removed since
+			beta.on_download_clik();
+			Assert.Single(AndroidJavaObject.calls, c => c.Contains(".startActivity("));
 		}
+	}
+
+	[Fact]
+	public void A_promo_image_that_fails_leaves_the_others_ready()
+	{
+		using (Server feed = new Server())
+		{
+			string json = "{'promos':[{'promo':{'name':'Alpha','img':'URLa.png','url':'u','package':'com.alpha'}},{'promo':{'name':'Gone','img':'URLgone.png','url':'u','package':'com.gone'}}]}";
+			feed.files["/promo"] = Encoding.UTF8.GetBytes(json.Replace('\'', '"').Replace("URL", feed.url));
+			feed.files["/a.png"] = Png;
+			SetStatic(typeof(PromoController), "base_url", feed.url + "promo");
+			SlotsPrefab();
+			Boot();
+			GameObject button = PromoButton();
+			RunUntil(() => button.activeSelf && GameObject.Find("Temp promo cacher") == null);
+
+			Assert.True(button.activeSelf);
+			Assert.Equal(new[] { "1__Alpha.data" }, Directory.GetFiles(PromoController.FullPath).Select(Path.GetFileName));
+		}
+	}
+
+	[Fact]
+	public void The_device_network_is_asked_afresh_on_each_call()
+	{
+		OnePF.AndroidConfig config = new OnePF.AndroidConfig();
+		AndroidJavaObject.answers["isConnected"] = true;
+		AndroidJavaObject.answers["getTypeName"] = "WIFI";
+		Assert.True(config.isConnected());
+		Assert.Equal("WIFI", config.getNetworkTypeName());
+
+		AndroidJavaObject.answers["getActiveNetworkInfo"] = null; // the connection drops
+		Assert.False(config.isConnected());
+		Assert.Equal(string.Empty, config.getNetworkTypeName());
 	}
 
 	[Fact]
@@ -334,6 +370,7 @@ public class ServiceTests : GameTest
 			SetStatic(typeof(BannerController), "base_url", feed.url + "banners");
 			PlayerPrefs.SetInt("daily_rewarded_limit", 3);
 			PlayerPrefs.SetInt("lobby_interstitial_chance", 55);
+			PlayerPrefs.SetInt("lobby_interstitial", 2);
 			SlotsPrefab();
 			Boot();
 			GameObject button = PromoButton();
@@ -343,6 +380,7 @@ public class ServiceTests : GameTest
 
 			Assert.Equal(3, AdsManager.limitPerDay);
 			Assert.Equal(55, AdsManager.lobbyInterstitialChance);
+			Assert.Equal(2, AdsManager.lobbyInterstitial);
 			Assert.False(button.activeSelf);
 			Assert.Empty(BannerController.bannerList);
 			UISlotController.instance.Spin();

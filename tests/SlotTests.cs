@@ -234,14 +234,17 @@ public class SlotTests : GameTest
 		Assert.Equal(p[5].x + 200f, p[6].x, 2);
 
 		BetterList<Vector3> verts = new BetterList<Vector3>();
-		lr.OnFill(verts, new BetterList<Vector2>(), new BetterList<Color32>());
-		// The texture's own quad, then one quad per segment.
-		Assert.Equal(4 + 6 * 4, verts.size);
+		BetterList<Vector2> uvs = new BetterList<Vector2>();
+		lr.OnFill(verts, uvs, new BetterList<Color32>());
+		// One quad per segment, nothing under them; the whole texture is spread along the line.
+		Assert.Equal(6 * 4, verts.size);
+		Assert.Equal(new Vector2(0, 0), uvs[0]);
+		Assert.Equal(new Vector2(1, 1), uvs[uvs.size - 2]);
 		// The first segment is straight: its start is as wide as the line.
-		Assert.Equal(40f, Vector3.Distance(verts[4], verts[5]), 2);
+		Assert.Equal(40f, Vector3.Distance(verts[0], verts[1]), 2);
 		for (int s = 0; s < 6; s++)
 		{
-			int q = 4 + 4 * s;
+			int q = 4 * s;
 			// Corners 0 and 3 on one side of the segment, 1 and 2 on the other; each on its
 			// segment's edge and, at a joint, on the neighbour's edge too (where the two cross).
 			for (int side = 0; side < 2; side++)
@@ -255,6 +258,18 @@ public class SlotTests : GameTest
 				if (s == 0) Near(Edge(p[0], p[0], p[1], angle), near);
 				if (s == 5) Near(Edge(p[6], p[5], p[6], angle), far);
 			}
+		}
+
+		// A straight line's joints stay beside its points.
+		line = slot.linesInfo[0]; // pivots 1 1 1 1 1
+		line.GenerateLine(slot);
+		lr = line.line_go.GetComponent<UILineRenderer>();
+		verts = new BetterList<Vector3>();
+		lr.OnFill(verts, new BetterList<Vector2>(), new BetterList<Color32>());
+		for (int s = 0; s < 6; s++)
+		{
+			Near(Edge(lr.points[s + 1], lr.points[s], lr.points[s + 1], 90), verts[4 * s + 2]);
+			Near(Edge(lr.points[s + 1], lr.points[s], lr.points[s + 1], -90), verts[4 * s + 3]);
 		}
 	}
 

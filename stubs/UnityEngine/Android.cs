@@ -1,7 +1,7 @@
 // Stands in for UnityEngine.AndroidJavaObject and AndroidJavaClass, the bridge to Java on an Android device. No
 // device can be had here: each call is logged and recorded in AndroidJavaObject.calls, and answers as an empty
 // device would: an object result is another stand-in object named after the call, an array is empty, a number or
-// bool is its default, a string is empty.
+// bool is its default, a string is empty. A test may set another device's answer by method name in answers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +14,10 @@ namespace UnityEngine
 		/// <summary>What was asked of the device, in order: "new Class(args)", "Class.method(args)", "Class.field".</summary>
 		public static readonly List<string> calls = new List<string>();
 
-		static AndroidJavaObject() { Host.OnReset += () => { lock (calls) calls.Clear(); }; }
+		/// <summary>What the device answers to a method, by name, in place of the empty device's answer.</summary>
+		public static readonly Dictionary<string, object> answers = new Dictionary<string, object>();
+
+		static AndroidJavaObject() { Host.OnReset += () => { lock (calls) calls.Clear(); answers.Clear(); }; }
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
@@ -35,7 +38,12 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
 
-		public T Call<T>(string methodName, params object[] args) { return Answer<T>(Invoke(methodName, args)); }
+		public T Call<T>(string methodName, params object[] args)
+		{
+			string call = Invoke(methodName, args);
+			object answer;
+			return answers.TryGetValue(methodName, out answer) ? (T)answer : Answer<T>(call);
+		}
 
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args); }
 
